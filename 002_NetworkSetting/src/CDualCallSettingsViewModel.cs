@@ -8,11 +8,7 @@ using Microsoft.Phone.Info;
 
 
 using NetworkSetting.Resources;
-using NetworkSetting.Language;
-using NetworkSetting.Telephony;
 
-using Nokia.Telephony.Uicc;
-using Nokia.Telephony;
 using System.Collections.Concurrent;
 using Microsoft.Phone.Tasks;
 using System.Threading.Tasks;
@@ -22,7 +18,6 @@ using System.Threading.Tasks;
 using NetworkSetting.Common;
 using Nokia.Telephony.Test.Hook;
 #endif //FEATURE_TEST
-using Nokia.Query;
 
 namespace NetworkSetting
 {

@@ -2,15 +2,12 @@ using System;
 using System.IO.IsolatedStorage;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using NetworkSetting.Resources;
 using Microsoft.Phone.Shell; 
 using CellNative;
 using NetworkSettingRPCClient;
 using Nokia.Analytics;
 using NetworkPlusCellularPRT;
-using CVNetworkSetting.Helper;
 
 
 namespace NetworkSetting

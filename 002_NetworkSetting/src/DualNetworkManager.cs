@@ -4,11 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Windows.System.Threading;
-using Windows.ApplicationModel.Resources;
 using Microsoft.Phone.Controls;
 
-using Nokia.InformationalDiagnostics.AnalyticsIDs;
-using Nokia.InformationalDiagnostics.CellUtilClient;
 using SettingsPortingLib;
 using NetworkPlusCellularPRT;
 namespace NetworkSetting

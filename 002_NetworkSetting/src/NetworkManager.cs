@@ -3,11 +3,9 @@ namespace NetworkSetting
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Runtime.InteropServices.WindowsRuntime;
     using System.Threading.Tasks;
     using CellNative;
     using NetworkPlusCellularPRT;
-    using Windows.Foundation;
     using Microsoft.Phone.Info;
     using Microsoft.Phone.Shell;
     using System.Windows.Threading;
@@ -174,7 +172,7 @@ namespace NetworkSetting
 
             bool overallSucceed = IsCallWaitingSucceeded && IsForwardAllCallsSucceeded && IsForwardWhenBusySucceeded && IsForwardWhenNoAnswerSucceeded && IsForwardWhenUnreachableSucceeded;
             emit(NetworkDone);
-            if ((!overallSucceed) && (App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.FourG) && (App.gViewModel.CallSettingsPageData.CellularSettingsAvailable) && (!App.gViewModel.CallSettingsPageData.IsVolteEnabled))
+            if ((!overallSucceed) && (App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.RIL_NM_E_MODE_NETWORK_LTE) && (App.gViewModel.CallSettingsPageData.CellularSettingsAvailable) && (!App.gViewModel.CallSettingsPageData.IsVolteEnabled))
                 emit(ReadingNetworkErrorin4G);
 
             IsRefreshing = false;
@@ -336,12 +334,12 @@ namespace NetworkSetting
 
                 if (!overallSucceed)
                 {
-                    if ((App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.FourG) && (App.gViewModel.CallSettingsPageData.CellularSettingsAvailable) && (!App.gViewModel.CallSettingsPageData.IsVolteEnabled))
+                    if ((App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.RIL_NM_E_MODE_NETWORK_LTE) && (App.gViewModel.CallSettingsPageData.CellularSettingsAvailable) && (!App.gViewModel.CallSettingsPageData.IsVolteEnabled))
                         emit(SettingNetworkErrorin4G);
                 }
                 else
                 {
-                    if ((!success) && (App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.FourG) && (App.gViewModel.CallSettingsPageData.CellularSettingsAvailable) && (!App.gViewModel.CallSettingsPageData.IsVolteEnabled))
+                    if ((!success) && (App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.RIL_NM_E_MODE_NETWORK_LTE) && (App.gViewModel.CallSettingsPageData.CellularSettingsAvailable) && (!App.gViewModel.CallSettingsPageData.IsVolteEnabled))
                         emit(ReadingNetworkErrorin4G);
                 }
                 IsSaving = false;

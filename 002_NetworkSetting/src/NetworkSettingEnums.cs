@@ -2,7 +2,6 @@ using Microsoft.Phone;
 using NetworkSettingRPCClient;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Resources;
 
 namespace NetworkSetting
 {

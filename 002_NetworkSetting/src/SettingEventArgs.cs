@@ -6,10 +6,7 @@ using Microsoft.Phone;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;
 
-using Windows.Phone.Networking.Voip;
-using Microsoft.Phone.Net.NetworkInformation;
 
-using NetworkPlusCellular;
 
 namespace NetworkSetting
 {

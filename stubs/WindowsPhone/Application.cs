@@ -46,6 +46,9 @@ namespace System.Windows
 
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
 
+        /// <summary>Ends the app at once; the phone raises no Closing.</summary>
+        public void Terminate() { Microsoft.Phone.PhoneHost.Terminate(); }
+
         /// <summary>Asks the app whether it handles an exception that reached the UI thread's loop.</summary>
         internal bool HandleException(Exception ex)
         {

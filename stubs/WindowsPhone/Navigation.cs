@@ -175,6 +175,22 @@ namespace System.Windows.Controls
             return query;
         }
 
+        /// <summary>A chooser opens over the app: the page is left for it, and returned to after.</summary>
+        internal void LeaveForChooser()
+        {
+            PhoneApplicationPage from = Content as PhoneApplicationPage;
+            if (from == null) return;
+            Uri external = new Uri("app://external/");
+            from.RaiseNavigatingFrom(new NavigatingCancelEventArgs(external, NavigationMode.New) { IsCancelable = false });
+            from.RaiseNavigatedFrom(new NavigationEventArgs(null, external) { NavigationMode = NavigationMode.New });
+        }
+
+        internal void ReturnFromChooser()
+        {
+            PhoneApplicationPage to = Content as PhoneApplicationPage;
+            if (to != null) to.RaiseNavigatedTo(new NavigationEventArgs(to, CurrentSource) { NavigationMode = NavigationMode.Back });
+        }
+
         /// <summary>The Back key where no page is behind: the page is left and the app ends.</summary>
         internal void LeaveApp()
         {

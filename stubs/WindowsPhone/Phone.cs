@@ -34,6 +34,7 @@ namespace Microsoft.Phone.Controls
         public IDictionary<string, object> State { get; private set; }
         public SupportedPageOrientation SupportedOrientations { get; set; }
         public PageOrientation Orientation { get; set; }
+        public IApplicationBar ApplicationBar { get; set; }
 
         public event EventHandler<CancelEventArgs> BackKeyPress;
 
@@ -87,7 +88,7 @@ namespace Microsoft.Phone.Shell
         internal void RaiseClosing() { if (Closing != null) Closing(this, new ClosingEventArgs()); }
     }
 
-    public static class SystemTray
+    public static partial class SystemTray
     {
         public static readonly DependencyProperty IsVisibleProperty = DependencyProperty.RegisterAttached("IsVisible", typeof(bool), typeof(SystemTray), new PropertyMetadata(true));
 

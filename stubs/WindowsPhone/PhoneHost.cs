@@ -7,14 +7,16 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
+using Microsoft.Phone.UserData;
 
 namespace Microsoft.Phone
 {
@@ -22,6 +24,29 @@ namespace Microsoft.Phone
     {
         static TextWriter output;
         static bool closed;
+        static readonly List<string> reports = new List<string>();
+        static string chooser;
+        static Action<string, string> chooserAnswer;
+
+        /// <summary>Notes what the app asked of the phone (a launch, a tile, a toast); the next screen shows it.</summary>
+        public static void Report(string request)
+        {
+            lock (reports) reports.Add(request);
+        }
+
+        /// <summary>A chooser takes the app's place until "choose NAME" answers it.</summary>
+        internal static void OpenChooser(string kind, Action<string, string> answer)
+        {
+            chooser = kind;
+            chooserAnswer = answer;
+            PhoneApplicationFrame.Last.LeaveForChooser();
+            Service(s => s.RaiseDeactivated());
+        }
+
+        internal static void Terminate()
+        {
+            closed = true;
+        }
 
         /// <summary>
         /// Runs the app that args[0] names (its assembly), with an optional launch URI in args[1],
@@ -62,6 +87,7 @@ namespace Microsoft.Phone
             catch (AppCrashException crash)
             {
                 output.WriteLine("app crashed: " + crash.Message);
+                output.Flush();
                 return 1;
             }
         }
@@ -72,17 +98,20 @@ namespace Microsoft.Phone
                 raise(service);
         }
 
-        /// <summary>The manifest's start page; a protocol launch goes through /Protocol as on the phone.</summary>
+        /// <summary>
+        /// The manifest's start page. A protocol launch goes through /Protocol as on the phone; a
+        /// relative URI is navigated to as it is, and an app:// one (a toast's) names the start task.
+        /// </summary>
         static Uri StartUri(Assembly assembly, string launch)
         {
-            if (launch != null && !launch.StartsWith("/"))
+            if (launch != null && launch.StartsWith("/")) return new Uri(launch, UriKind.Relative);
+            if (launch != null && !launch.StartsWith("app://"))
                 return new Uri("/Protocol?encodedLaunchUri=" + Uri.EscapeDataString(launch), UriKind.Relative);
-            if (launch != null) return new Uri(launch, UriKind.Relative);
+            string page;
             using (Stream stream = assembly.GetManifestResourceStream("Properties/WMAppManifest.xml"))
-            {
-                XElement task = XDocument.Load(stream).Descendants().First(e => e.Name.LocalName == "DefaultTask");
-                return new Uri("/" + (string)task.Attribute("NavigationPage"), UriKind.Relative);
-            }
+                page = (string)XDocument.Load(stream).Descendants().First(e => e.Name.LocalName == "DefaultTask").Attribute("NavigationPage");
+            int query = launch == null ? -1 : launch.IndexOf('?');
+            return new Uri("/" + page + (query < 0 ? "" : launch.Substring(query)), UriKind.Relative);
         }
 
         /// <summary>Runs what the UI thread has queued, and raises Loaded once the root visual is shown.</summary>
@@ -104,18 +133,17 @@ namespace Microsoft.Phone
             string argument = words.Length > 1 ? words[1] : "";
             switch (words[0])
             {
-                case "wait":
-                    Deployment.Current.Dispatcher.Pump(int.Parse(argument));
-                    break;
-                case "back":
-                    Back();
-                    break;
-                case "quit":
-                    Close();
-                    break;
-                default:
-                    output.WriteLine("unknown command: " + words[0]);
-                    break;
+                case "wait": Deployment.Current.Dispatcher.Pump(int.Parse(argument)); break;
+                case "back": Back(); break;
+                case "quit": Close(); break;
+                case "tap": Tap(argument); break;
+                case "toggle": Toggle(argument); break;
+                case "select": Select(argument); break;
+                case "type": Type(argument); break;
+                case "choose": Choose(argument); break;
+                case "deactivate": Service(s => s.RaiseDeactivated()); break;
+                case "activate": Service(s => s.RaiseActivated()); break;
+                default: output.WriteLine("unknown command: " + words[0]); break;
             }
         }
 
@@ -123,6 +151,11 @@ namespace Microsoft.Phone
         static void Back()
         {
             PhoneApplicationFrame frame = PhoneApplicationFrame.Last;
+            if (chooser != null)
+            {
+                Choose(null);
+                return;
+            }
             PhoneApplicationPage page = frame.Content as PhoneApplicationPage;
             CancelEventArgs e = new CancelEventArgs();
             if (page != null) page.RaiseBackKeyPress(e);
@@ -141,27 +174,167 @@ namespace Microsoft.Phone
             closed = true;
         }
 
+        static void Tap(string target)
+        {
+            object found = Find(target);
+            if (found is ApplicationBarMenuItem)
+            {
+                ApplicationBarMenuItem item = (ApplicationBarMenuItem)found;
+                if (!item.IsEnabled) throw new InvalidOperationException(target + " is disabled");
+                item.RaiseClick();
+                return;
+            }
+            if (found is Hyperlink)
+            {
+                ((Hyperlink)found).RaiseClick();
+                return;
+            }
+            UIElement element = (UIElement)found;
+            if (element is Control && !((Control)element).IsEnabled) throw new InvalidOperationException(target + " is disabled");
+            if (TextBox.Focused != null && TextBox.Focused != element) TextBox.Focused.Blur();
+            element.RaiseTap();
+            if (element is ToggleSwitch) ((ToggleSwitch)element).Toggle();
+            else if (element is ButtonBase) ((ButtonBase)element).OnClick();
+            else if (element is TextBox) ((TextBox)element).Focus();
+        }
+
+        static void Toggle(string target)
+        {
+            object found = Find(target);
+            if (found is ToggleSwitch || found is ToggleButton) Tap(target);
+            else throw new InvalidOperationException(target + " is no switch");
+        }
+
+        static void Select(string argument)
+        {
+            int split = argument.LastIndexOf(' ');
+            ListPicker picker = Find(argument.Substring(0, split)) as ListPicker;
+            if (picker == null) throw new InvalidOperationException(argument.Substring(0, split) + " is no picker");
+            if (!picker.IsEnabled) throw new InvalidOperationException(argument.Substring(0, split) + " is disabled");
+            picker.SelectedIndex = int.Parse(argument.Substring(split + 1));
+        }
+
+        static void Type(string argument)
+        {
+            int split = argument.IndexOf(' ');
+            string target = split < 0 ? argument : argument.Substring(0, split);
+            TextBox box = Find(target) as TextBox;
+            if (box == null) throw new InvalidOperationException(target + " is no text box");
+            box.Focus();
+            box.Text = split < 0 ? "" : argument.Substring(split + 1);
+            box.SelectionStart = box.Text.Length;
+        }
+
+        /// <summary>Answers the open chooser with a contact's number; no name (Back) cancels it.</summary>
+        static void Choose(string name)
+        {
+            if (chooser == null) throw new InvalidOperationException("No chooser is open");
+            Contact contact = name == null ? null : Contacts.All().FirstOrDefault(c => c.DisplayName == name);
+            if (name != null && contact == null) throw new InvalidOperationException("No contact " + name);
+            Action<string, string> answer = chooserAnswer;
+            chooser = null;
+            chooserAnswer = null;
+            Service(s => s.RaiseActivated());
+            answer(name, contact == null ? null : contact.PhoneNumbers.First().PhoneNumber);
+            PhoneApplicationFrame.Last.ReturnFromChooser();
+        }
+
+        /// <summary>An element by its name path, else by its shown text; open popups come first, then the page, then the app bar.</summary>
+        static object Find(string target)
+        {
+            List<object> candidates = new List<object>();
+            foreach (UIElement root in Screens()) Collect(root, candidates);
+            IApplicationBar bar = CurrentPage == null ? null : CurrentPage.ApplicationBar;
+            if (bar != null && bar.IsVisible)
+            {
+                candidates.AddRange(bar.Buttons.Cast<object>());
+                if (bar.IsMenuEnabled) candidates.AddRange(bar.MenuItems.Cast<object>());
+            }
+            object found = candidates.FirstOrDefault(c => c is FrameworkElement && NamePath((FrameworkElement)c) == target)
+                ?? candidates.FirstOrDefault(c => Shown(c) == target);
+            if (found == null) throw new InvalidOperationException("Nothing on the screen is " + target);
+            return found;
+        }
+
+        static void Collect(UIElement element, List<object> found)
+        {
+            if (element.Visibility != Visibility.Visible) return;
+            found.Add(element);
+            if (element is RichTextBox)
+                foreach (Paragraph p in ((RichTextBox)element).Blocks.OfType<Paragraph>()) found.AddRange(p.Inlines.OfType<Hyperlink>());
+            foreach (UIElement child in element.VisualChildren) Collect(child, found);
+        }
+
+        /// <summary>The text an element shows, by which a command may name it.</summary>
+        static string Shown(object o)
+        {
+            if (o is ApplicationBarMenuItem) return ((ApplicationBarMenuItem)o).Text;
+            if (o is Hyperlink) return ((Hyperlink)o).TextShown.Trim('[', ']');
+            if (o is TextBlock) return ((TextBlock)o).Text;
+            if (o is ContentControl && !(o is ToggleSwitch)) return Convert.ToString(((ContentControl)o).Content);
+            if (o is ToggleSwitch) return Convert.ToString(((ToggleSwitch)o).Header);
+            if (o is ListPicker) return Convert.ToString(((ListPicker)o).Header);
+            return null;
+        }
+
+        static PhoneApplicationPage CurrentPage { get { return PhoneApplicationFrame.Last.Content as PhoneApplicationPage; } }
+
+        /// <summary>What is shown: the open popups over the page, then the page.</summary>
+        static IEnumerable<UIElement> Screens()
+        {
+            if (chooser != null) yield break;
+            foreach (Popup popup in Popup.Open.ToList()) yield return popup;
+            if (CurrentPage != null) yield return CurrentPage;
+        }
+
         static void PrintScreen()
         {
             if (closed)
             {
+                lock (reports) foreach (string request in reports) output.WriteLine("phone: " + request);
                 output.WriteLine("== app closed");
                 output.Flush();
                 return;
             }
             PhoneApplicationFrame frame = PhoneApplicationFrame.Last;
             output.WriteLine("== page " + (frame.CurrentSource == null ? "(none)" : frame.CurrentSource.OriginalString));
-            if (frame.Content is UIElement) Print((UIElement)frame.Content);
+            if (chooser != null) output.WriteLine("chooser " + chooser + " open");
+            foreach (Popup popup in Screens().OfType<Popup>())
+            {
+                output.WriteLine("popup:");
+                Print(popup, "  ");
+                output.WriteLine("end popup");
+            }
+            PhoneApplicationPage page = chooser == null ? CurrentPage : null;
+            if (page != null)
+            {
+                Print(page, "");
+                ProgressIndicator progress = SystemTray.GetProgressIndicator(page);
+                if (progress != null && progress.IsVisible) output.WriteLine("tray progress \"" + progress.Text + "\"");
+                IApplicationBar bar = page.ApplicationBar;
+                if (bar != null && bar.IsVisible)
+                {
+                    foreach (ApplicationBarMenuItem b in bar.Buttons) output.WriteLine("appbar button \"" + b.Text + "\"" + (b.IsEnabled ? "" : " (disabled)"));
+                    foreach (ApplicationBarMenuItem m in bar.MenuItems)
+                        output.WriteLine("appbar menu \"" + m.Text + "\"" + (m.IsEnabled && bar.IsMenuEnabled ? "" : " (disabled)"));
+                }
+            }
+            lock (reports)
+            {
+                foreach (string request in reports) output.WriteLine("phone: " + request);
+                reports.Clear();
+            }
             output.WriteLine("==");
             output.Flush();
         }
 
-        static void Print(UIElement element)
+        static void Print(UIElement element, string indent)
         {
             if (element.Visibility != Visibility.Visible) return;
             string line = Describe(element);
-            if (line != null) output.WriteLine(line);
-            foreach (UIElement child in element.VisualChildren) Print(child);
+            if (line != null) output.WriteLine(indent + line);
+            if (element is ButtonBase && !(((ButtonBase)element).Content is UIElement)) return;
+            foreach (UIElement child in element.VisualChildren) Print(child, indent);
         }
 
         /// <summary>One screen line for an element that shows something, else null.</summary>
@@ -169,12 +342,30 @@ namespace Microsoft.Phone
         {
             string name = NamePath(element as FrameworkElement);
             name = name == null ? "" : "[" + name + "]";
+            string disabled = element is Control && !((Control)element).IsEnabled ? " (disabled)" : "";
             if (element is TextBlock) return "text" + name + " \"" + ((TextBlock)element).Text + "\"";
             if (element is Image)
             {
                 BitmapImage source = ((Image)element).Source as BitmapImage;
                 return "image" + name + " " + (source == null || source.UriSource == null ? "(none)" : source.UriSource.OriginalString);
             }
+            if (element is ToggleSwitch)
+            {
+                ToggleSwitch toggle = (ToggleSwitch)element;
+                return "switch" + name + " \"" + toggle.Header + "\" " + (toggle.IsChecked == true ? "on" : "off") + " \"" + toggle.Content + "\"" + disabled;
+            }
+            if (element is CheckBox)
+                return "check" + name + " [" + (((CheckBox)element).IsChecked == true ? "x" : " ") + "] \"" + ((CheckBox)element).Content + "\"" + disabled;
+            if (element is ButtonBase && !(((ButtonBase)element).Content is UIElement))
+                return "button" + name + " \"" + ((ButtonBase)element).Content + "\"" + disabled;
+            if (element is ListPicker)
+            {
+                ListPicker picker = (ListPicker)element;
+                IEnumerable<string> items = picker.Items.Select((item, i) => i == picker.SelectedIndex ? "*" + picker.ItemText(item) + "*" : picker.ItemText(item));
+                return "picker" + name + " \"" + picker.Header + "\" " + string.Join(" | ", items) + disabled;
+            }
+            if (element is TextBox) return "textbox" + name + " \"" + ((TextBox)element).Text + "\"" + (TextBox.Focused == element ? " (typing)" : "") + disabled;
+            if (element is RichTextBox) return "text" + name + " \"" + ((RichTextBox)element).Text + "\"";
             return null;
         }
 

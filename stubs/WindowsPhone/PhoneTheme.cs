@@ -35,6 +35,8 @@ namespace System.Windows
                 { "PhoneFontSizeLarge", 32.0 },
                 { "PhoneForegroundBrush", new SolidColorBrush(Colors.White) },
                 { "PhoneChromeBrush", new SolidColorBrush(Color.FromArgb(255, 31, 31, 31)) },
+                { "PhoneBackgroundBrush", new SolidColorBrush(Colors.Black) },
+                { "PhoneLightThemeVisibility", Visibility.Collapsed },
                 { "PhoneTextNormalStyle", TextStyle(20.0, "Segoe WP") },
                 { "PhoneTextLargeStyle", TextStyle(32.0, "Segoe WP SemiLight") },
                 { "PhoneTextTitle1Style", TextStyle(72.0, "Segoe WP SemiLight") },

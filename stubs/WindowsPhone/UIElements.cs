@@ -2,6 +2,7 @@
 // their names, data context, resources and styles, panels, content controls, text and images.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -41,7 +42,7 @@ namespace System.Windows
         public override int GetHashCode() { return Width.GetHashCode() ^ Height.GetHashCode(); }
     }
 
-    public class UIElement : DependencyObject
+    public partial class UIElement : DependencyObject
     {
         public static readonly DependencyProperty VisibilityProperty = DependencyProperty.Register("Visibility", typeof(Visibility), typeof(UIElement), null);
         public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(UIElement), new PropertyMetadata(1.0));
@@ -170,11 +171,18 @@ namespace System.Windows
         }
     }
 
+    /// <summary>Resources by key; a key that isn't here is looked up in the app's resources, then the phone theme's.</summary>
     public class ResourceDictionary : Dictionary<object, object>
     {
         public new object this[object key]
         {
-            get { object value; return TryGetValue(key, out value) ? value : null; }
+            get
+            {
+                object value;
+                if (TryGetValue(key, out value)) return value;
+                if (Application.Current != null && Application.Current.Resources != this) return Application.Current.Resources[key];
+                return key is string ? PhoneTheme.Find((string)key) : null;
+            }
             set { base[key] = value; }
         }
 
@@ -294,7 +302,15 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty FontFamilyProperty = DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(TextBlock), null);
         public static readonly DependencyProperty ForegroundProperty = DependencyProperty.Register("Foreground", typeof(Brush), typeof(TextBlock), null);
 
-        public string Text { get { return (string)GetValue(TextProperty); } set { SetValue(TextProperty, value); } }
+        public TextBlock() { Inlines = new List<Documents.Inline>(); }
+
+        /// <summary>The text, or the inlines' text where code added inlines.</summary>
+        public string Text
+        {
+            get { return Inlines.Count > 0 ? string.Concat(Inlines.Select(i => i.TextShown)) : (string)GetValue(TextProperty); }
+            set { Inlines.Clear(); SetValue(TextProperty, value); }
+        }
+        public List<Documents.Inline> Inlines { get; private set; }
         public double FontSize { get { return (double)GetValue(FontSizeProperty); } set { SetValue(FontSizeProperty, value); } }
         public FontFamily FontFamily { get { return (FontFamily)GetValue(FontFamilyProperty); } set { SetValue(FontFamilyProperty, value); } }
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
@@ -322,6 +338,7 @@ namespace System.Windows.Controls
         public FontFamily FontFamily { get { return (FontFamily)GetValue(FontFamilyProperty); } set { SetValue(FontFamilyProperty, value); } }
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
         public Brush Background { get; set; }
+        public Brush BorderBrush { get; set; }
         public Thickness Padding { get; set; }
 
         public event DependencyPropertyChangedEventHandler IsEnabledChanged;

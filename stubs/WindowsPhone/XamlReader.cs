@@ -95,7 +95,13 @@ namespace System.Windows.Markup
         static object Create(XElement element, Context context)
         {
             Type type = ResolveType(element.Name);
-            if (type == typeof(DataTemplate)) return new DataTemplate(element.Elements().First());
+            if (type == typeof(DataTemplate))
+            {
+                DataTemplate template = new DataTemplate(element.Elements().First());
+                XAttribute name = element.Attribute(XName.Get("Name", XamlNs));
+                if (name != null) context.Names[name.Value] = template;
+                return template;
+            }
             object created = Activator.CreateInstance(type);
             Fill(created, element, context);
             return created;
@@ -289,6 +295,7 @@ namespace System.Windows.Markup
             if (type == typeof(ImageSource)) return new BitmapImage(new Uri(text, UriKind.RelativeOrAbsolute));
             if (type == typeof(Brush)) return new SolidColorBrush(Colors.Parse(text));
             if (type == typeof(FontFamily)) return new FontFamily(text);
+            if (type == typeof(Color)) return Colors.Parse(text);
             if (type == typeof(Thickness))
             {
                 double[] n = text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();

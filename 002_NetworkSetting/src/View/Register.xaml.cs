@@ -8,7 +8,6 @@ using NetworkSettingRPCClient;
 using NetworkSetting.Resources;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
-using Nokia.Phone.UIElements;
 using Microsoft.Phone.Tasks;
 
 namespace NetworkSetting.View

@@ -1,7 +1,6 @@
 using NetworkSetting.Resources;
 using NetworkSetting.Utils;
 using Microsoft.Phone.Controls;
-using Microsoft.Phone.Scheduler;
 using Microsoft.Phone.Shell;
 using System;
 using System.Collections.Generic;

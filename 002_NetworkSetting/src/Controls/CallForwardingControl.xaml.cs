@@ -1,11 +1,8 @@
 using System;
 using System.Text;
 using System.Linq;
-using Nokia.Phone.Analytics;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Threading.Tasks;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;

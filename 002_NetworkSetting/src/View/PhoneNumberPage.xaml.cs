@@ -6,9 +6,7 @@ using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Windows.System;
-using Nokia.Phone;
 using NetworkSetting.Resources;
-using NetworkSetting.ViewModels;
 using System.Threading.Tasks;
 using Microsoft.Phone.Info;
 

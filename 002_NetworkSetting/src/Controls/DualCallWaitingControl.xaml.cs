@@ -2,9 +2,7 @@ using Microsoft.Phone.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using NetworkSetting.Resources;
 
 namespace NetworkSetting

@@ -8,7 +8,6 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using NetworkSetting.Resources;
 using NetworkSetting.Utils; 
-using NetworkSetting.ModemConfigurator;
 using Microsoft.Phone.Tasks;
 
 namespace NetworkSetting

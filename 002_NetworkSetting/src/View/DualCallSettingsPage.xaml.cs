@@ -4,10 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
@@ -17,12 +15,10 @@ using NetworkSetting.Utils;
 using System.Windows.Threading;
 using System.Runtime.Serialization.Json;
 using System.Windows.Navigation;
-using NetworkSetting.ContactSearch;
 using System.Threading.Tasks;
 using System.IO.IsolatedStorage;
 using System.Windows.Media.Imaging;
 using Windows.System;
-using Microsoft.Communications.CellNative;
 
 namespace NetworkSetting
 {    
@@ -856,7 +852,7 @@ namespace NetworkSetting
         void InitializationFailedHandler(object sender, InitializationFailedEventArgs e)
         {
             // Revert back to old setting if revert is needed
-            if (e.settingOperation == SettingOperation.Add)
+            if (e.settingOperation == SettingOperation.SmartDual)
             {
                 App.gViewModel.SetSmartDualState((SmartDualSettingChoice)App.gViewModel.CallSettingsPageData.PreviousSmartForwardListIndex);
                 App.gViewModel.CallSettingsPageData.SmartForwardListIndex = App.gViewModel.CallSettingsPageData.PreviousSmartForwardListIndex;
@@ -915,7 +911,7 @@ namespace NetworkSetting
         /// </summary>
         void SmartDualPrepFailed()
         {
-            if (App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.Network4G
+            if (App.gViewModel.CallSettingsPageData.DataSIMMode == NetworkPlusCellularPRT.NetMode.RIL_NM_E_MODE_NETWORK_LTE
                 && App.gViewModel.CallSettingsPageData.CellularSettingsAvailable
                 && !App.gViewModel.CallSettingsPageData.IsVolteEnabled)
             {

@@ -1,0 +1,114 @@
+// Stand-in for CellNative, the phone's native telephony bridge: registry values, the radio's
+// system types and SMS encoding, and single-SIM call waiting and forwarding on SIM 1, answered
+// by the simulated network of Device.
+using System;
+using Cellular;
+
+namespace CellNative
+{
+    public enum OSVersion { OSMango, OSDenali }
+    public enum SwPlatform { PlatformMainline, PlatformSBAW }
+    public enum RilCallForwardingReason { SRIL_CC_REASON_UNCONDITIONAL, SRIL_CC_REASON_BUSY, SRIL_CC_REASON_NO_REPLY, SRIL_CC_REASON_NOT_REACHABLE }
+
+    public delegate void NetworkCallWaitingEventHandler(string result, int status, string cbSize, int context);
+    public delegate void NetworkCallForwardingEventHandler(string result, int status, int reason, string number);
+    public delegate void NetworkEventHandler(string result, int reason);
+
+    public class Cellcore
+    {
+        static readonly string[] Reasons = { "all", "busy", "noreply", "unreachable" };
+
+        public event NetworkCallWaitingEventHandler GetCallWaitingSettingsDataReady;
+        public event NetworkEventHandler SetCallWaitingDone;
+        public event NetworkCallForwardingEventHandler GetCallForwardingSettingsDataReady;
+        public event NetworkEventHandler AddCallForwardingDone;
+        public event NetworkEventHandler RemoveCallForwardingDone;
+        public event NetworkEventHandler SetCallForwardingDone;
+
+        /// <summary>The bridge, or null when the device file says it can't be opened (cellcore=fail).</summary>
+        public static Cellcore Factory()
+        {
+            Device.Load();
+            return Device.Setting("cellcore", "ok") == "fail" ? null : new Cellcore();
+        }
+
+        public void Initialize() { Device.Log("cellcore initialized"); }
+        public void Shutdown() { Device.Log("cellcore shut down"); }
+        public void SetOSVersionValue(OSVersion version) { }
+        public void SetSwPlatformValue(SwPlatform platform) { }
+
+        public bool RegistryValueExists(string key, string valueName) { return Device.ReadRegistry(key, valueName) != null; }
+
+        public int GetRegistryValue(string key, string valueName)
+        {
+            object value = Device.ReadRegistry(key, valueName);
+            return value is int ? (int)value : 0;
+        }
+
+        public void SetRegistryValue(string key, string valueName, int value) { Device.WriteRegistry(key, valueName, value); }
+
+        /// <summary>The radio's disabled system types (a bit mask), as the modem takes them.</summary>
+        public void SetForce3G(int disableSystemTypeMask)
+        {
+            Device.Settings["radio.disabledsystemtypes"] = disableSystemTypeMask.ToString();
+            Device.Log("radio disabled system types = " + disableSystemTypeMask);
+        }
+
+        /// <summary>The SMS encoding mode (sms.mode); below 0 when the modem doesn't tell.</summary>
+        public int GetMode() { return int.Parse(Device.Setting("sms.mode", "0")); }
+
+        public void SetSMSEncoding(int mode)
+        {
+            Device.Settings["sms.mode"] = mode.ToString();
+            Device.Log("sms encoding = " + mode);
+        }
+
+        public bool ServiceUpdateRestart()
+        {
+            Device.Log("phone restart for service update");
+            return true;
+        }
+
+        static string Result { get { return Device.NetworkAnswers ? "0" : "1"; } }
+
+        public void GetCallWaitingSettings()
+        {
+            Device.Later(() => Raise(GetCallWaitingSettingsDataReady, h => h(Result, Device.Slot(1).Waiting ? 1 : 0, "0", 0)));
+        }
+
+        public void SetCallWaitingStatus(bool enable)
+        {
+            if (Device.NetworkAnswers) Device.Slot(1).Waiting = enable;
+            Device.Later(() => Raise(SetCallWaitingDone, h => h(Result, 0)));
+        }
+
+        public void GetCallForwardingSettings(RilCallForwardingReason reason)
+        {
+            string number = Device.Slot(1).Forwarding[Reasons[(int)reason]];
+            Device.Later(() => Raise(GetCallForwardingSettingsDataReady, h => h(Result, number == "" ? 0 : 1, (int)reason, number)));
+        }
+
+        public void AddCallForwarding(string number, RilCallForwardingReason reason, bool international)
+        {
+            if (Device.NetworkAnswers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = (international ? "+" : "") + number;
+            Device.Later(() => Raise(AddCallForwardingDone, h => h(Result, (int)reason)));
+        }
+
+        public void RemoveCallForwarding(RilCallForwardingReason reason)
+        {
+            if (Device.NetworkAnswers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
+            Device.Later(() => Raise(RemoveCallForwardingDone, h => h(Result, (int)reason)));
+        }
+
+        public void SetCallForwardingStatus(RilCallForwardingReason reason, bool enable)
+        {
+            if (Device.NetworkAnswers && !enable) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
+            Device.Later(() => Raise(SetCallForwardingDone, h => h(Result, (int)reason)));
+        }
+
+        static void Raise<T>(T handler, Action<T> call) where T : class
+        {
+            if (handler != null) call(handler);
+        }
+    }
+}
