@@ -15,5 +15,7 @@ namespace NetworkSetting
             Name = name;
             Label = label;
         }
+
+        public override string ToString() { return Label; }
     }
 }

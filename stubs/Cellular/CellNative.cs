@@ -34,7 +34,9 @@ namespace CellNative
 
         public void Initialize() { Device.Log("cellcore initialized"); }
         public void Shutdown() { Device.Log("cellcore shut down"); }
-        public void SetOSVersionValue(OSVersion version) { }
+        OSVersion osVersion;
+
+        public void SetOSVersionValue(OSVersion version) { osVersion = version; }
         public void SetSwPlatformValue(SwPlatform platform) { }
 
         public bool RegistryValueExists(string key, string valueName) { return Device.ReadRegistry(key, valueName) != null; }
@@ -47,11 +49,11 @@ namespace CellNative
 
         public void SetRegistryValue(string key, string valueName, int value) { Device.WriteRegistry(key, valueName, value); }
 
-        /// <summary>The radio's disabled system types (a bit mask), as the modem takes them.</summary>
+        /// <summary>Sets the radio's disabled system types (a bit mask) where the OS version keeps them.</summary>
         public void SetForce3G(int disableSystemTypeMask)
         {
-            Device.Settings["radio.disabledsystemtypes"] = disableSystemTypeMask.ToString();
-            Device.Log("radio disabled system types = " + disableSystemTypeMask);
+            string key = osVersion == OSVersion.OSDenali ? @"Software\Microsoft\Cellular\MVSettings\IMSISpecific\Default\General" : @"Software\OEM\Cellular\CellularAPI";
+            Device.WriteRegistry(key, "DisableSystemTypeSupport", disableSystemTypeMask);
         }
 
         /// <summary>The SMS encoding mode (sms.mode); below 0 when the modem doesn't tell.</summary>

@@ -16,6 +16,8 @@ namespace Cellular
         public string State = "Inactive";
         public string Iccid = "", Imsi = "", Mcc = "", Mnc = "", Spn = "", Pnn = "", Gid1 = "", Name = "", Language = "";
         public int Lock;
+        /// <summary>Milliseconds after initialisation at which the card leaves the slot; 0 is never.</summary>
+        public int RemovedAfter;
         public bool Waiting;
         /// <summary>Forwarding numbers by reason: all, noreply, busy, unreachable; "" is off.</summary>
         public readonly Dictionary<string, string> Forwarding = new Dictionary<string, string>
@@ -88,6 +90,7 @@ namespace Cellular
                     case "name": slot.Name = value; break;
                     case "language": slot.Language = value; break;
                     case "lock": slot.Lock = int.Parse(value); break;
+                    case "removedafter": slot.RemovedAfter = int.Parse(value); break;
                     case "waiting": slot.Waiting = value == "1"; break;
                     case "forward": slot.Forwarding[parts[2]] = value; break;
                 }
@@ -125,9 +128,10 @@ namespace Cellular
             Log("registry " + key + "\\" + name + " = " + value);
         }
 
-        /// <summary>Notes what the apps asked of the device; PHONE_DEVICE_LOG names a file that gets each line.</summary>
+        /// <summary>Notes what the apps asked of the device: the shell's screen shows it, and PHONE_DEVICE_LOG may name a file that gets each line.</summary>
         public static void Log(string line)
         {
+            Microsoft.Phone.PhoneHost.Report(line);
             lock (gate)
             {
                 Record.Add(line);

@@ -88,13 +88,28 @@ namespace NetworkPlusCellularPRT
             {
                 await Task.Delay(int.Parse(Device.Setting("network.delay", "50")));
                 foreach (SimSlot slot in Device.Slots.ToList())
+                {
                     if (OnUiccSlotStateChanged != null) OnUiccSlotStateChanged(slot.Number, (int)StateOf(slot));
+                    if (slot.RemovedAfter > 0) RemoveLater(slot);
+                }
                 bool infoFails = Device.Setting("uicc.info", "ok") == "fail";
                 bool dataFails = Device.Setting("uicc.data", "ok") == "fail";
                 if (dataFails && OnUiccDataFailed != null) OnUiccDataFailed();
                 if (infoFails && OnUiccInfoFailed != null) OnUiccInfoFailed();
                 if (!infoFails && OnUiccInitializationDone != null) OnUiccInitializationDone();
                 return infoFails || dataFails ? 1 : 0;
+            });
+        }
+
+        /// <summary>The card leaves its slot when the device file says: the slot reports the inactive state.</summary>
+        void RemoveLater(SimSlot slot)
+        {
+            Task.Run(async () =>
+            {
+                await Task.Delay(slot.RemovedAfter);
+                slot.Inserted = false;
+                Device.Log("sim" + slot.Number + " removed");
+                if (OnUiccSlotStateChanged != null) OnUiccSlotStateChanged(slot.Number, (int)UiccSlotState.Inactive);
             });
         }
 

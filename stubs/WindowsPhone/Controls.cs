@@ -36,7 +36,8 @@ namespace System.Windows
 
     public partial class UIElement
     {
-        public bool IsHitTestVisible { get; set; }
+        bool isHitTestVisible = true;
+        public bool IsHitTestVisible { get { return isHitTestVisible; } set { isHitTestVisible = value; } }
         public event EventHandler<GestureEventArgs> Tap;
 
         public void UpdateLayout() { }

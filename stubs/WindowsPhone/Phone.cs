@@ -41,12 +41,17 @@ namespace Microsoft.Phone.Controls
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
         protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
-        protected virtual void OnBackKeyPress(CancelEventArgs e) { if (BackKeyPress != null) BackKeyPress(this, e); }
+        protected virtual void OnBackKeyPress(CancelEventArgs e) { }
 
         internal void RaiseNavigatedTo(NavigationEventArgs e) { OnNavigatedTo(e); }
         internal void RaiseNavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
         internal void RaiseNavigatingFrom(NavigatingCancelEventArgs e) { OnNavigatingFrom(e); }
-        internal void RaiseBackKeyPress(CancelEventArgs e) { OnBackKeyPress(e); }
+        /// <summary>The Back key: the event's handlers, then the page's own override.</summary>
+        internal void RaiseBackKeyPress(CancelEventArgs e)
+        {
+            if (BackKeyPress != null) BackKeyPress(this, e);
+            OnBackKeyPress(e);
+        }
     }
 }
 

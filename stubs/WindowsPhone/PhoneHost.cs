@@ -87,6 +87,7 @@ namespace Microsoft.Phone
             catch (AppCrashException crash)
             {
                 output.WriteLine("app crashed: " + crash.Message);
+                Console.Error.WriteLine(crash.InnerException);
                 output.Flush();
                 return 1;
             }
@@ -127,7 +128,25 @@ namespace Microsoft.Phone
             }
         }
 
+        /// <summary>A command that names nothing the screen shows, or something that can't take it.</summary>
+        class CommandException : Exception
+        {
+            public CommandException(string message) : base(message) { }
+        }
+
         static void Execute(string line)
+        {
+            try
+            {
+                Command(line);
+            }
+            catch (CommandException e)
+            {
+                output.WriteLine("error: " + e.Message);
+            }
+        }
+
+        static void Command(string line)
         {
             string[] words = line.Split(new[] { ' ' }, 2);
             string argument = words.Length > 1 ? words[1] : "";
@@ -143,7 +162,7 @@ namespace Microsoft.Phone
                 case "choose": Choose(argument); break;
                 case "deactivate": Service(s => s.RaiseDeactivated()); break;
                 case "activate": Service(s => s.RaiseActivated()); break;
-                default: output.WriteLine("unknown command: " + words[0]); break;
+                default: throw new CommandException("unknown command " + words[0]);
             }
         }
 
@@ -180,7 +199,7 @@ namespace Microsoft.Phone
             if (found is ApplicationBarMenuItem)
             {
                 ApplicationBarMenuItem item = (ApplicationBarMenuItem)found;
-                if (!item.IsEnabled) throw new InvalidOperationException(target + " is disabled");
+                if (!item.IsEnabled) throw new CommandException(target + " is disabled");
                 item.RaiseClick();
                 return;
             }
@@ -190,7 +209,7 @@ namespace Microsoft.Phone
                 return;
             }
             UIElement element = (UIElement)found;
-            if (element is Control && !((Control)element).IsEnabled) throw new InvalidOperationException(target + " is disabled");
+            if (element is Control && !((Control)element).IsEnabled) throw new CommandException(target + " is disabled");
             if (TextBox.Focused != null && TextBox.Focused != element) TextBox.Focused.Blur();
             element.RaiseTap();
             if (element is ToggleSwitch) ((ToggleSwitch)element).Toggle();
@@ -202,15 +221,15 @@ namespace Microsoft.Phone
         {
             object found = Find(target);
             if (found is ToggleSwitch || found is ToggleButton) Tap(target);
-            else throw new InvalidOperationException(target + " is no switch");
+            else throw new CommandException(target + " is no switch");
         }
 
         static void Select(string argument)
         {
             int split = argument.LastIndexOf(' ');
             ListPicker picker = Find(argument.Substring(0, split)) as ListPicker;
-            if (picker == null) throw new InvalidOperationException(argument.Substring(0, split) + " is no picker");
-            if (!picker.IsEnabled) throw new InvalidOperationException(argument.Substring(0, split) + " is disabled");
+            if (picker == null) throw new CommandException(argument.Substring(0, split) + " is no picker");
+            if (!picker.IsEnabled) throw new CommandException(argument.Substring(0, split) + " is disabled");
             picker.SelectedIndex = int.Parse(argument.Substring(split + 1));
         }
 
@@ -219,7 +238,7 @@ namespace Microsoft.Phone
             int split = argument.IndexOf(' ');
             string target = split < 0 ? argument : argument.Substring(0, split);
             TextBox box = Find(target) as TextBox;
-            if (box == null) throw new InvalidOperationException(target + " is no text box");
+            if (box == null) throw new CommandException(target + " is no text box");
             box.Focus();
             box.Text = split < 0 ? "" : argument.Substring(split + 1);
             box.SelectionStart = box.Text.Length;
@@ -228,9 +247,9 @@ namespace Microsoft.Phone
         /// <summary>Answers the open chooser with a contact's number; no name (Back) cancels it.</summary>
         static void Choose(string name)
         {
-            if (chooser == null) throw new InvalidOperationException("No chooser is open");
+            if (chooser == null) throw new CommandException("No chooser is open");
             Contact contact = name == null ? null : Contacts.All().FirstOrDefault(c => c.DisplayName == name);
-            if (name != null && contact == null) throw new InvalidOperationException("No contact " + name);
+            if (name != null && contact == null) throw new CommandException("No contact " + name);
             Action<string, string> answer = chooserAnswer;
             chooser = null;
             chooserAnswer = null;
@@ -252,13 +271,13 @@ namespace Microsoft.Phone
             }
             object found = candidates.FirstOrDefault(c => c is FrameworkElement && NamePath((FrameworkElement)c) == target)
                 ?? candidates.FirstOrDefault(c => Shown(c) == target);
-            if (found == null) throw new InvalidOperationException("Nothing on the screen is " + target);
+            if (found == null) throw new CommandException("Nothing on the screen is " + target);
             return found;
         }
 
         static void Collect(UIElement element, List<object> found)
         {
-            if (element.Visibility != Visibility.Visible) return;
+            if (element.Visibility != Visibility.Visible || !element.IsHitTestVisible) return;
             found.Add(element);
             if (element is RichTextBox)
                 foreach (Paragraph p in ((RichTextBox)element).Blocks.OfType<Paragraph>()) found.AddRange(p.Inlines.OfType<Hyperlink>());

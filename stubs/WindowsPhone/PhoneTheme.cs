@@ -40,6 +40,7 @@ namespace System.Windows
                 { "PhoneTextNormalStyle", TextStyle(20.0, "Segoe WP") },
                 { "PhoneTextLargeStyle", TextStyle(32.0, "Segoe WP SemiLight") },
                 { "PhoneTextTitle1Style", TextStyle(72.0, "Segoe WP SemiLight") },
+                { "PhoneTextTitle3Style", TextStyle(32.0, "Segoe WP") },
             };
         }
     }

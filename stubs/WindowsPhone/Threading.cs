@@ -49,7 +49,8 @@ namespace System.Windows.Threading
             }
             catch (Exception ex) when (!(ex is AppCrashException))
             {
-                Exception inner = ex is Reflection.TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                Exception inner = ex;
+                while (inner is Reflection.TargetInvocationException && inner.InnerException != null) inner = inner.InnerException;
                 if (Application.Current == null || !Application.Current.HandleException(inner)) throw new AppCrashException(inner);
             }
         }

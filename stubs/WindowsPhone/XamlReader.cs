@@ -63,7 +63,7 @@ namespace System.Windows.Markup
                 else if (name.LocalName.Contains("."))
                 {
                     string[] parts = name.LocalName.Split('.');
-                    Type owner = ResolveType(XName.Get(parts[0], name.NamespaceName == "" ? element.Name.NamespaceName : name.NamespaceName));
+                    Type owner = ResolveType(XName.Get(parts[0], name.NamespaceName == "" ? element.GetDefaultNamespace().NamespaceName : name.NamespaceName));
                     SetAttached(target, owner, parts[1], Value(attribute.Value, AttachedType(owner, parts[1]), context));
                 }
                 else if (name.NamespaceName == "")
@@ -296,6 +296,12 @@ namespace System.Windows.Markup
             if (type == typeof(Brush)) return new SolidColorBrush(Colors.Parse(text));
             if (type == typeof(FontFamily)) return new FontFamily(text);
             if (type == typeof(Color)) return Colors.Parse(text);
+            if (type == typeof(Input.InputScope))
+            {
+                Input.InputScope scope = new Input.InputScope();
+                scope.Names.Add(new Input.InputScopeName { NameValue = (Input.InputScopeNameValue)Enum.Parse(typeof(Input.InputScopeNameValue), text) });
+                return scope;
+            }
             if (type == typeof(Thickness))
             {
                 double[] n = text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();

@@ -7,11 +7,15 @@ using System.Text;
 namespace PhoneApps.Tests
 {
     /// <summary>One app run in the phone shell, as a child process: commands in, screens out.</summary>
-    sealed class PhoneShellRun : IDisposable
+    public sealed class PhoneShellRun : IDisposable
     {
         readonly Process process;
+        readonly StringBuilder output = new StringBuilder();
 
         public string Screen { get; private set; }
+
+        /// <summary>All that the shell has printed so far.</summary>
+        public string Output { get { return output.ToString(); } }
 
         public PhoneShellRun(string app, IDictionary<string, string> environment, string launchUri = null)
         {
@@ -44,6 +48,7 @@ namespace PhoneApps.Tests
             while ((line = process.StandardOutput.ReadLine()) != null)
             {
                 screen.AppendLine(line);
+                output.AppendLine(line);
                 if (line == "==" || line == "== app closed" || line.StartsWith("app crashed")) break;
             }
             return screen.ToString();
