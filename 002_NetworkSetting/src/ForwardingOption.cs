@@ -37,5 +37,7 @@ namespace NetworkSetting
         public string Number { get; set; }
         public string Name { get; set; }
         public string NumberKind { get; set; }
+
+        public override string ToString() { return Name; }
     }
 }

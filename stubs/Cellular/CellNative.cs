@@ -71,41 +71,47 @@ namespace CellNative
             return true;
         }
 
-        static string Result { get { return Device.NetworkAnswers ? "0" : "1"; } }
+        static string Result(bool answers) { return answers ? "0" : "1"; }
 
         public void GetCallWaitingSettings()
         {
-            Device.Later(() => Raise(GetCallWaitingSettingsDataReady, h => h(Result, Device.Slot(1).Waiting ? 1 : 0, "0", 0)));
+            bool answers = Device.Answers();
+            Device.Later(() => Raise(GetCallWaitingSettingsDataReady, h => h(Result(answers), Device.Slot(1).Waiting ? 1 : 0, "0", 0)));
         }
 
         public void SetCallWaitingStatus(bool enable)
         {
-            if (Device.NetworkAnswers) Device.Slot(1).Waiting = enable;
-            Device.Later(() => Raise(SetCallWaitingDone, h => h(Result, 0)));
+            bool answers = Device.Answers();
+            if (answers) Device.Slot(1).Waiting = enable;
+            Device.Later(() => Raise(SetCallWaitingDone, h => h(Result(answers), 0)));
         }
 
         public void GetCallForwardingSettings(RilCallForwardingReason reason)
         {
+            bool answers = Device.Answers();
             string number = Device.Slot(1).Forwarding[Reasons[(int)reason]];
-            Device.Later(() => Raise(GetCallForwardingSettingsDataReady, h => h(Result, number == "" ? 0 : 1, (int)reason, number)));
+            Device.Later(() => Raise(GetCallForwardingSettingsDataReady, h => h(Result(answers), number == "" ? 0 : 1, (int)reason, number)));
         }
 
         public void AddCallForwarding(string number, RilCallForwardingReason reason, bool international)
         {
-            if (Device.NetworkAnswers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = (international ? "+" : "") + number;
-            Device.Later(() => Raise(AddCallForwardingDone, h => h(Result, (int)reason)));
+            bool answers = Device.Answers();
+            if (answers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = (international ? "+" : "") + number;
+            Device.Later(() => Raise(AddCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
         public void RemoveCallForwarding(RilCallForwardingReason reason)
         {
-            if (Device.NetworkAnswers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
-            Device.Later(() => Raise(RemoveCallForwardingDone, h => h(Result, (int)reason)));
+            bool answers = Device.Answers();
+            if (answers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
+            Device.Later(() => Raise(RemoveCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
         public void SetCallForwardingStatus(RilCallForwardingReason reason, bool enable)
         {
-            if (Device.NetworkAnswers && !enable) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
-            Device.Later(() => Raise(SetCallForwardingDone, h => h(Result, (int)reason)));
+            bool answers = Device.Answers();
+            if (answers && !enable) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
+            Device.Later(() => Raise(SetCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
         static void Raise<T>(T handler, Action<T> call) where T : class

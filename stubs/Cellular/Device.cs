@@ -111,8 +111,20 @@ namespace Cellular
             lock (gate) return Settings.TryGetValue(key, out value) ? value : fallback;
         }
 
-        /// <summary>Whether the network answers call-setting requests (network.answers, default 1).</summary>
-        public static bool NetworkAnswers { get { return Setting("network.answers", "1") == "1"; } }
+        /// <summary>
+        /// Whether the network answers this call-setting request: network.answers (default 1), and
+        /// not while network.refusals still counts requests that it turns down.
+        /// </summary>
+        public static bool Answers()
+        {
+            int refusals = int.Parse(Setting("network.refusals", "0"));
+            if (refusals > 0)
+            {
+                lock (gate) Settings["network.refusals"] = (refusals - 1).ToString();
+                return false;
+            }
+            return Setting("network.answers", "1") == "1";
+        }
 
         public static object ReadRegistry(string key, string name)
         {
