@@ -54,11 +54,12 @@ namespace System.Windows.Data
             object value = ParentBinding.Source;
             if (value == null && target is FrameworkElement) value = ((FrameworkElement)target).DataContext;
             string path = ParentBinding.Path == null ? "" : ParentBinding.Path.Path;
+            bool resolved = value != null;
             if (path != "" && path != ".")
             {
                 foreach (string part in path.Split('.'))
                 {
-                    if (value == null) break;
+                    if (value == null) { resolved = false; break; }
                     if (value is INotifyPropertyChanged && ParentBinding.Mode != BindingMode.OneTime)
                     {
                         ((INotifyPropertyChanged)value).PropertyChanged += Source_PropertyChanged;
@@ -69,7 +70,9 @@ namespace System.Windows.Data
                     value = leafProperty == null ? null : leafProperty.GetValue(value, null);
                 }
             }
-            if (ParentBinding.Converter != null)
+            // A path that can't be followed to its end leaves the target at its default, unconverted.
+            if (!resolved) value = null;
+            else if (ParentBinding.Converter != null)
                 value = ParentBinding.Converter.Convert(value, property.PropertyType, ParentBinding.ConverterParameter, CultureInfo.CurrentCulture);
             target.SetCurrentValue(property, value == null ? property.DefaultValue : Markup.XamlReader.ConvertValue(value, property.PropertyType));
         }

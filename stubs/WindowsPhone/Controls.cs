@@ -43,7 +43,13 @@ namespace System.Windows
         public void UpdateLayout() { }
         public GeneralTransform TransformToVisual(UIElement visual) { return new GeneralTransform(); }
 
-        internal void RaiseTap() { if (Tap != null) Tap(this, new GestureEventArgs { OriginalSource = this }); }
+        /// <summary>A tap on this element, bubbling up its parents until a handler marks it handled.</summary>
+        internal void RaiseTap()
+        {
+            GestureEventArgs e = new GestureEventArgs { OriginalSource = this };
+            for (UIElement element = this; element != null && !e.Handled; element = element is FrameworkElement ? ((FrameworkElement)element).Parent : null)
+                if (element.Tap != null) element.Tap(element, e);
+        }
     }
 }
 

@@ -258,17 +258,18 @@ namespace Microsoft.Phone
             PhoneApplicationFrame.Last.ReturnFromChooser();
         }
 
-        /// <summary>An element by its name path, else by its shown text; open popups come first, then the page, then the app bar.</summary>
+        /// <summary>An element by its name path, else by its shown text; open popups come first, then the app bar, then the page.</summary>
         static object Find(string target)
         {
             List<object> candidates = new List<object>();
-            foreach (UIElement root in Screens()) Collect(root, candidates);
-            IApplicationBar bar = CurrentPage == null ? null : CurrentPage.ApplicationBar;
+            foreach (Popup popup in Screens().OfType<Popup>()) Collect(popup, candidates);
+            IApplicationBar bar = CurrentPage == null || chooser != null ? null : CurrentPage.ApplicationBar;
             if (bar != null && bar.IsVisible)
             {
                 candidates.AddRange(bar.Buttons.Cast<object>());
                 if (bar.IsMenuEnabled) candidates.AddRange(bar.MenuItems.Cast<object>());
             }
+            foreach (PhoneApplicationPage page in Screens().OfType<PhoneApplicationPage>()) Collect(page, candidates);
             object found = candidates.FirstOrDefault(c => c is FrameworkElement && NamePath((FrameworkElement)c) == target)
                 ?? candidates.FirstOrDefault(c => Shown(c) == target);
             if (found == null) throw new CommandException("Nothing on the screen is " + target);

@@ -21,7 +21,15 @@ namespace NetworkSetting {
         
         internal System.Windows.Documents.Run PostLinkText;
         
+        internal System.Windows.Controls.TextBlock CWSIM1Status;
+        
+        internal System.Windows.Controls.TextBlock CFUnreachableSIM1Status;
+        
         internal System.Windows.Controls.TextBlock CFUNnum1;
+        
+        internal System.Windows.Controls.TextBlock CWSIM2Status;
+        
+        internal System.Windows.Controls.TextBlock CFUnreachableSIM2Status;
         
         internal System.Windows.Controls.TextBlock CFUNnum2;
         
@@ -51,7 +59,11 @@ namespace NetworkSetting {
             this.PreLinkText = ((System.Windows.Documents.Run)(this.FindName("PreLinkText")));
             this.Link = ((System.Windows.Documents.Hyperlink)(this.FindName("Link")));
             this.PostLinkText = ((System.Windows.Documents.Run)(this.FindName("PostLinkText")));
+            this.CWSIM1Status = ((System.Windows.Controls.TextBlock)(this.FindName("CWSIM1Status")));
+            this.CFUnreachableSIM1Status = ((System.Windows.Controls.TextBlock)(this.FindName("CFUnreachableSIM1Status")));
             this.CFUNnum1 = ((System.Windows.Controls.TextBlock)(this.FindName("CFUNnum1")));
+            this.CWSIM2Status = ((System.Windows.Controls.TextBlock)(this.FindName("CWSIM2Status")));
+            this.CFUnreachableSIM2Status = ((System.Windows.Controls.TextBlock)(this.FindName("CFUnreachableSIM2Status")));
             this.CFUNnum2 = ((System.Windows.Controls.TextBlock)(this.FindName("CFUNnum2")));
             this.grdButtons = ((System.Windows.Controls.Grid)(this.FindName("grdButtons")));
             this.ButtonOk = ((System.Windows.Controls.Button)(this.FindName("ButtonOk")));
