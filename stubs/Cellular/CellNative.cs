@@ -82,7 +82,7 @@ namespace CellNative
         public void SetCallWaitingStatus(bool enable)
         {
             bool answers = Device.Answers();
-            if (answers) Device.Slot(1).Waiting = enable;
+            if (answers) Device.Slot(1).SetWaiting(enable);
             Device.Later(() => Raise(SetCallWaitingDone, h => h(Result(answers), 0)));
         }
 
@@ -95,22 +95,22 @@ namespace CellNative
 
         public void AddCallForwarding(string number, RilCallForwardingReason reason, bool international)
         {
-            bool answers = Device.Answers();
-            if (answers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = (international ? "+" : "") + number;
+            bool answers = Device.Answers((international ? "+" : "") + number);
+            if (answers) Device.Slot(1).SetForwarding(Reasons[(int)reason], (international ? "+" : "") + number);
             Device.Later(() => Raise(AddCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
         public void RemoveCallForwarding(RilCallForwardingReason reason)
         {
             bool answers = Device.Answers();
-            if (answers) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
+            if (answers) Device.Slot(1).SetForwarding(Reasons[(int)reason], "");
             Device.Later(() => Raise(RemoveCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
         public void SetCallForwardingStatus(RilCallForwardingReason reason, bool enable)
         {
             bool answers = Device.Answers();
-            if (answers && !enable) Device.Slot(1).Forwarding[Reasons[(int)reason]] = "";
+            if (answers && !enable) Device.Slot(1).SetForwarding(Reasons[(int)reason], "");
             Device.Later(() => Raise(SetCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 

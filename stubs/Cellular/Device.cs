@@ -11,6 +11,20 @@ namespace Cellular
     /// <summary>One SIM slot: the card's identity and the network's call settings for it.</summary>
     public class SimSlot
     {
+        /// <summary>Sets call waiting as the network keeps it, and notes the change.</summary>
+        public void SetWaiting(bool on)
+        {
+            Waiting = on;
+            Device.Log("sim" + Number + " call waiting = " + (on ? "on" : "off"));
+        }
+
+        /// <summary>Sets a reason's forwarding number ("" is off) as the network keeps it, and notes the change.</summary>
+        public void SetForwarding(string reason, string number)
+        {
+            Forwarding[reason] = number;
+            Device.Log("sim" + Number + " forwarding " + reason + " = " + (number == "" ? "off" : number));
+        }
+
         public int Number;
         public bool Inserted;
         public string State = "Inactive";
@@ -112,11 +126,13 @@ namespace Cellular
         }
 
         /// <summary>
-        /// Whether the network answers this call-setting request: network.answers (default 1), and
-        /// not while network.refusals still counts requests that it turns down.
+        /// Whether the network answers this call-setting request: network.answers (default 1), not
+        /// while network.refusals still counts requests that it turns down, and not for forwarding
+        /// to a number of network.barred.
         /// </summary>
-        public static bool Answers()
+        public static bool Answers(string forwardTo = null)
         {
+            if (forwardTo != null && Array.IndexOf(Setting("network.barred", "").Split(','), forwardTo) >= 0) return false;
             int refusals = int.Parse(Setting("network.refusals", "0"));
             if (refusals > 0)
             {

@@ -194,7 +194,7 @@ namespace NetworkPlusCellularPRT
         public Task SetCallWaitingSetting(bool enable, int slot)
         {
             bool answers = Device.Answers();
-            if (answers) Device.Slot(slot).Waiting = enable;
+            if (answers) Device.Slot(slot).SetWaiting(enable);
             return Device.Later(() => Raise(SetCallWaitingDone, h => h(Result(answers), 0)));
         }
 
@@ -207,22 +207,22 @@ namespace NetworkPlusCellularPRT
 
         public Task AddCallForwarding(string number, RilCallForwardingReason reason, bool hasPlus, int slot)
         {
-            bool answers = Device.Answers();
-            if (answers) Device.Slot(slot).Forwarding[Reasons[(int)reason]] = (hasPlus ? "+" : "") + number;
+            bool answers = Device.Answers((hasPlus ? "+" : "") + number);
+            if (answers) Device.Slot(slot).SetForwarding(Reasons[(int)reason], (hasPlus ? "+" : "") + number);
             return Device.Later(() => Raise(AddCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
         public Task SetCallForwardingStatus(RilCallForwardingReason reason, RilSERVICESETTINGSSTATUS status, int slot)
         {
             bool answers = Device.Answers();
-            if (answers && status == RilSERVICESETTINGSSTATUS.RIL_SERVICE_SETTING_DISABLED) Device.Slot(slot).Forwarding[Reasons[(int)reason]] = "";
+            if (answers && status == RilSERVICESETTINGSSTATUS.RIL_SERVICE_SETTING_DISABLED) Device.Slot(slot).SetForwarding(Reasons[(int)reason], "");
             return Device.Later(() => Raise(SetCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
         public Task RemoveCallForwardingSettings(RilCallForwardingReason reason, int slot)
         {
             bool answers = Device.Answers();
-            if (answers) Device.Slot(slot).Forwarding[Reasons[(int)reason]] = "";
+            if (answers) Device.Slot(slot).SetForwarding(Reasons[(int)reason], "");
             return Device.Later(() => Raise(RemoveCallForwardingDone, h => h(Result(answers), (int)reason)));
         }
 
