@@ -52,6 +52,7 @@ namespace System.Windows.Navigation
         internal JournalEntry(Uri source, PhoneApplicationPage page) { Source = source; Page = page; }
         public Uri Source { get; private set; }
         internal PhoneApplicationPage Page { get; private set; }
+        internal Uri ShownSource { get; set; }
     }
 
     public sealed class NavigationContext
@@ -87,6 +88,8 @@ namespace System.Windows.Controls
         public UriMapperBase UriMapper { get; set; }
         public Uri Source { get { return CurrentSource; } }
         public Uri CurrentSource { get; private set; }
+        /// <summary>The page's own URI, after the URI mapper: what the shell names the page by.</summary>
+        internal Uri ShownSource { get; private set; }
         public bool CanGoBack { get { return backStack.Count > 0; } }
         public IEnumerable<JournalEntry> BackStack { get { return backStack.AsEnumerable().Reverse().ToList(); } }
 
@@ -142,9 +145,11 @@ namespace System.Windows.Controls
             if (from != null)
             {
                 from.RaiseNavigatedFrom(args);
-                if (mode == NavigationMode.New) backStack.Add(new JournalEntry(CurrentSource, from));
+                if (mode == NavigationMode.New) backStack.Add(new JournalEntry(CurrentSource, from) { ShownSource = ShownSource });
             }
             CurrentSource = uri;
+            if (mode == NavigationMode.New) ShownSource = mapped;
+            else if (entry != null) ShownSource = entry.ShownSource;
             to.NavigationService = service;
             if (mode == NavigationMode.New) to.NavigationContext = new NavigationContext(ParseQuery(mapped));
             Content = to;

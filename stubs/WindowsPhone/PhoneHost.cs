@@ -317,7 +317,7 @@ namespace Microsoft.Phone
                 return;
             }
             PhoneApplicationFrame frame = PhoneApplicationFrame.Last;
-            output.WriteLine("== page " + (frame.CurrentSource == null ? "(none)" : frame.CurrentSource.OriginalString));
+            output.WriteLine("== page " + (frame.ShownSource == null ? "(none)" : frame.ShownSource.OriginalString));
             if (chooser != null) output.WriteLine("chooser " + chooser + " open");
             foreach (Popup popup in Screens().OfType<Popup>())
             {
