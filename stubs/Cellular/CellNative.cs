@@ -71,52 +71,45 @@ namespace CellNative
             return true;
         }
 
-        static string Result(bool answers) { return answers ? "0" : "1"; }
-
         public void GetCallWaitingSettings()
         {
             bool answers = Device.Answers();
-            Device.Later(() => Raise(GetCallWaitingSettingsDataReady, h => h(Result(answers), Device.Slot(1).Waiting ? 1 : 0, "0", 0)));
+            Device.Later(() => Device.Raise(GetCallWaitingSettingsDataReady, h => h(Device.Result(answers), Device.Slot(1).Waiting ? 1 : 0, "0", 0)));
         }
 
         public void SetCallWaitingStatus(bool enable)
         {
             bool answers = Device.Answers();
             if (answers) Device.Slot(1).SetWaiting(enable);
-            Device.Later(() => Raise(SetCallWaitingDone, h => h(Result(answers), 0)));
+            Device.Later(() => Device.Raise(SetCallWaitingDone, h => h(Device.Result(answers), 0)));
         }
 
         public void GetCallForwardingSettings(RilCallForwardingReason reason)
         {
             bool answers = Device.Answers();
             string number = Device.Slot(1).Forwarding[Reasons[(int)reason]];
-            Device.Later(() => Raise(GetCallForwardingSettingsDataReady, h => h(Result(answers), number == "" ? 0 : 1, (int)reason, number)));
+            Device.Later(() => Device.Raise(GetCallForwardingSettingsDataReady, h => h(Device.Result(answers), number == "" ? 0 : 1, (int)reason, number)));
         }
 
         public void AddCallForwarding(string number, RilCallForwardingReason reason, bool international)
         {
             bool answers = Device.Answers((international ? "+" : "") + number);
             if (answers) Device.Slot(1).SetForwarding(Reasons[(int)reason], (international ? "+" : "") + number);
-            Device.Later(() => Raise(AddCallForwardingDone, h => h(Result(answers), (int)reason)));
+            Device.Later(() => Device.Raise(AddCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
 
         public void RemoveCallForwarding(RilCallForwardingReason reason)
         {
             bool answers = Device.Answers();
             if (answers) Device.Slot(1).SetForwarding(Reasons[(int)reason], "");
-            Device.Later(() => Raise(RemoveCallForwardingDone, h => h(Result(answers), (int)reason)));
+            Device.Later(() => Device.Raise(RemoveCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
 
         public void SetCallForwardingStatus(RilCallForwardingReason reason, bool enable)
         {
             bool answers = Device.Answers();
             if (answers && !enable) Device.Slot(1).SetForwarding(Reasons[(int)reason], "");
-            Device.Later(() => Raise(SetCallForwardingDone, h => h(Result(answers), (int)reason)));
-        }
-
-        static void Raise<T>(T handler, Action<T> call) where T : class
-        {
-            if (handler != null) call(handler);
+            Device.Later(() => Device.Raise(SetCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
     }
 }

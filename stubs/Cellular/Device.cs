@@ -168,6 +168,15 @@ namespace Cellular
             }
         }
 
+        /// <summary>The result code a completion carries: "0" when the network answered.</summary>
+        public static string Result(bool answers) { return answers ? "0" : "1"; }
+
+        /// <summary>Calls a completion event's handlers, if it has any.</summary>
+        public static void Raise<T>(T handler, Action<T> call) where T : class
+        {
+            if (handler != null) call(handler);
+        }
+
         /// <summary>Answers after the network's delay, off the caller's thread, as the radio does.</summary>
         public static Task Later(Action answer)
         {

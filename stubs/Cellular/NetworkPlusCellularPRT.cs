@@ -183,52 +183,45 @@ namespace NetworkPlusCellularPRT
             Microsoft.Phone.PhoneHost.Report("toast \"" + title + "\" \"" + content + "\" " + navigationUri);
         }
 
-        static string Result(bool answers) { return answers ? "0" : "1"; }
-
         public Task GetCallWaitingSettings(int slot)
         {
             bool answers = Device.Answers();
-            return Device.Later(() => Raise(GetCallWaitingSettingsDataReady, h => h(Result(answers), Device.Slot(slot).Waiting ? 1 : 0, "0", slot)));
+            return Device.Later(() => Device.Raise(GetCallWaitingSettingsDataReady, h => h(Device.Result(answers), Device.Slot(slot).Waiting ? 1 : 0, "0", slot)));
         }
 
         public Task SetCallWaitingSetting(bool enable, int slot)
         {
             bool answers = Device.Answers();
             if (answers) Device.Slot(slot).SetWaiting(enable);
-            return Device.Later(() => Raise(SetCallWaitingDone, h => h(Result(answers), 0)));
+            return Device.Later(() => Device.Raise(SetCallWaitingDone, h => h(Device.Result(answers), 0)));
         }
 
         public Task GetCallForwardingSettings(RilCallForwardingReason reason, int slot)
         {
             bool answers = Device.Answers();
             string number = Device.Slot(slot).Forwarding[Reasons[(int)reason]];
-            return Device.Later(() => Raise(GetCallForwardingSettingsDataReady, h => h(Result(answers), number == "" ? 0 : 1, (int)reason, number)));
+            return Device.Later(() => Device.Raise(GetCallForwardingSettingsDataReady, h => h(Device.Result(answers), number == "" ? 0 : 1, (int)reason, number)));
         }
 
         public Task AddCallForwarding(string number, RilCallForwardingReason reason, bool hasPlus, int slot)
         {
             bool answers = Device.Answers((hasPlus ? "+" : "") + number);
             if (answers) Device.Slot(slot).SetForwarding(Reasons[(int)reason], (hasPlus ? "+" : "") + number);
-            return Device.Later(() => Raise(AddCallForwardingDone, h => h(Result(answers), (int)reason)));
+            return Device.Later(() => Device.Raise(AddCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
 
         public Task SetCallForwardingStatus(RilCallForwardingReason reason, RilSERVICESETTINGSSTATUS status, int slot)
         {
             bool answers = Device.Answers();
             if (answers && status == RilSERVICESETTINGSSTATUS.RIL_SERVICE_SETTING_DISABLED) Device.Slot(slot).SetForwarding(Reasons[(int)reason], "");
-            return Device.Later(() => Raise(SetCallForwardingDone, h => h(Result(answers), (int)reason)));
+            return Device.Later(() => Device.Raise(SetCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
 
         public Task RemoveCallForwardingSettings(RilCallForwardingReason reason, int slot)
         {
             bool answers = Device.Answers();
             if (answers) Device.Slot(slot).SetForwarding(Reasons[(int)reason], "");
-            return Device.Later(() => Raise(RemoveCallForwardingDone, h => h(Result(answers), (int)reason)));
-        }
-
-        static void Raise<T>(T handler, Action<T> call) where T : class
-        {
-            if (handler != null) call(handler);
+            return Device.Later(() => Device.Raise(RemoveCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
     }
 }

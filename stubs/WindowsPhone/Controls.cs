@@ -156,7 +156,6 @@ namespace System.Windows.Controls
 
     public class HyperlinkButton : ButtonBase
     {
-        public Uri NavigateUri { get; set; }
     }
 
     public class CheckBox : ToggleButton
@@ -168,17 +167,6 @@ namespace System.Windows.Controls
         public bool IsIndeterminate { get; set; }
     }
 
-    public class Border : FrameworkElement
-    {
-        UIElement child;
-        public UIElement Child
-        {
-            get { return child; }
-            set { if (child != null) Release(child); child = value; if (child != null) Adopt(child); }
-        }
-        internal override IEnumerable<UIElement> VisualChildren { get { if (child != null) yield return child; } }
-    }
-
     public class ScrollViewer : ContentControl
     {
         public double ExtentHeight { get; private set; }
@@ -187,23 +175,16 @@ namespace System.Windows.Controls
         public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; }
     }
 
-    public class TextChangedEventArgs : RoutedEventArgs { }
-    public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
-
     public class TextBox : Control
     {
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBox), new PropertyMetadata("", OnTextChanged));
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBox), new PropertyMetadata(""));
 
         public string Text { get { return (string)GetValue(TextProperty); } set { SetValue(TextProperty, value ?? ""); } }
         public int SelectionStart { get; set; }
         public int SelectionLength { get; set; }
-        public int MaxLength { get; set; }
         public InputScope InputScope { get; set; }
         public TextWrapping TextWrapping { get; set; }
-        public TextAlignment TextAlignment { get; set; }
 
-        public event TextChangedEventHandler TextChanged;
-        public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
 
         /// <summary>The text box that has the keyboard, if any.</summary>
@@ -214,7 +195,6 @@ namespace System.Windows.Controls
             if (Focused == this) return true;
             if (Focused != null) Focused.Blur();
             Focused = this;
-            if (GotFocus != null) GotFocus(this, new RoutedEventArgs { OriginalSource = this });
             return true;
         }
 
@@ -222,12 +202,6 @@ namespace System.Windows.Controls
         {
             Focused = null;
             if (LostFocus != null) LostFocus(this, new RoutedEventArgs { OriginalSource = this });
-        }
-
-        static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            TextBox box = (TextBox)d;
-            if (box.TextChanged != null) box.TextChanged(box, new TextChangedEventArgs { OriginalSource = box });
         }
     }
 
@@ -272,7 +246,6 @@ namespace System.Windows.Controls
         public ItemCollection Items { get; private set; }
         public IEnumerable ItemsSource { get { return (IEnumerable)GetValue(ItemsSourceProperty); } set { SetValue(ItemsSourceProperty, value); } }
         public DataTemplate ItemTemplate { get; set; }
-        public string DisplayMemberPath { get; set; }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
 
@@ -309,8 +282,6 @@ namespace System.Windows.Controls
                     if (text != null) return text.Text;
                 }
             }
-            if (!string.IsNullOrEmpty(DisplayMemberPath) && item != null)
-                return Convert.ToString(item.GetType().GetProperty(DisplayMemberPath).GetValue(item, null));
             return Convert.ToString(item);
         }
 
@@ -356,7 +327,6 @@ namespace System.Windows.Documents
     {
         public Hyperlink() { Inlines = new List<Inline>(); }
         public List<Inline> Inlines { get; private set; }
-        public Uri NavigateUri { get; set; }
         public event RoutedEventHandler Click;
 
         internal override string TextShown { get { return "[" + string.Concat(Inlines.Select(i => i.TextShown)) + "]"; } }
@@ -376,6 +346,5 @@ namespace System.Windows.Shapes
 {
     public class Rectangle : FrameworkElement
     {
-        public Brush Fill { get; set; }
     }
 }

@@ -82,8 +82,6 @@ namespace System.Windows
 
         public Dispatcher Dispatcher { get { return Deployment.Current.Dispatcher; } }
 
-        public bool CheckAccess() { return Dispatcher.CheckAccess(); }
-
         public object GetValue(DependencyProperty dp)
         {
             object value;
@@ -94,12 +92,6 @@ namespace System.Windows
 
         /// <summary>Where no value is set: a parent's for inherited properties, else the default.</summary>
         internal virtual object GetInheritedValue(DependencyProperty dp) { return dp.DefaultValue; }
-
-        public object ReadLocalValue(DependencyProperty dp)
-        {
-            object value;
-            return localValues.TryGetValue(dp, out value) ? value : DependencyProperty.UnsetValue;
-        }
 
         public void SetValue(DependencyProperty dp, object value)
         {
@@ -122,14 +114,6 @@ namespace System.Windows
         {
             object old = GetValue(dp);
             localValues[dp] = value;
-            RaiseIfChanged(dp, old);
-        }
-
-        public void ClearValue(DependencyProperty dp)
-        {
-            object old = GetValue(dp);
-            localValues.Remove(dp);
-            bindings.Remove(dp);
             RaiseIfChanged(dp, old);
         }
 

@@ -180,30 +180,23 @@ namespace System.Windows.Controls
             return query;
         }
 
-        /// <summary>A chooser opens over the app: the page is left for it, and returned to after.</summary>
-        internal void LeaveForChooser()
+        /// <summary>
+        /// The page is left for outside the app: New for a chooser that opens over it (the page is
+        /// returned to after), Back for the Back key where no page is behind (the app ends).
+        /// </summary>
+        internal void LeaveApp(NavigationMode mode)
         {
             PhoneApplicationPage from = Content as PhoneApplicationPage;
             if (from == null) return;
             Uri external = new Uri("app://external/");
-            from.RaiseNavigatingFrom(new NavigatingCancelEventArgs(external, NavigationMode.New) { IsCancelable = false });
-            from.RaiseNavigatedFrom(new NavigationEventArgs(null, external) { NavigationMode = NavigationMode.New });
+            from.RaiseNavigatingFrom(new NavigatingCancelEventArgs(external, mode) { IsCancelable = false });
+            from.RaiseNavigatedFrom(new NavigationEventArgs(null, external) { NavigationMode = mode });
         }
 
         internal void ReturnFromChooser()
         {
             PhoneApplicationPage to = Content as PhoneApplicationPage;
             if (to != null) to.RaiseNavigatedTo(new NavigationEventArgs(to, CurrentSource) { NavigationMode = NavigationMode.Back });
-        }
-
-        /// <summary>The Back key where no page is behind: the page is left and the app ends.</summary>
-        internal void LeaveApp()
-        {
-            PhoneApplicationPage from = Content as PhoneApplicationPage;
-            if (from == null) return;
-            Uri external = new Uri("app://external/");
-            from.RaiseNavigatingFrom(new NavigatingCancelEventArgs(external, NavigationMode.Back) { IsCancelable = false });
-            from.RaiseNavigatedFrom(new NavigationEventArgs(null, external) { NavigationMode = NavigationMode.Back });
         }
     }
 }

@@ -80,7 +80,6 @@ namespace Microsoft.Phone.Shell
         public static PhoneApplicationService Current { get; private set; }
         public IDictionary<string, object> State { get; private set; }
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
-        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
 
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ActivatedEventArgs> Activated;

@@ -39,7 +39,7 @@ namespace Microsoft.Phone
         {
             chooser = kind;
             chooserAnswer = answer;
-            PhoneApplicationFrame.Last.LeaveForChooser();
+            PhoneApplicationFrame.Last.LeaveApp(System.Windows.Navigation.NavigationMode.New);
             Service(s => s.RaiseDeactivated());
         }
 
@@ -182,7 +182,7 @@ namespace Microsoft.Phone
             if (frame.CanGoBack) frame.GoBack();
             else
             {
-                frame.LeaveApp();
+                frame.LeaveApp(System.Windows.Navigation.NavigationMode.Back);
                 Close();
             }
         }

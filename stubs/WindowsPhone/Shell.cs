@@ -62,7 +62,6 @@ namespace Microsoft.Phone.Shell
         public bool IsIndeterminate { get; set; }
         public bool IsVisible { get; set; }
         public string Text { get; set; }
-        public double Value { get; set; }
     }
 
     public static partial class SystemTray
@@ -84,13 +83,6 @@ namespace Microsoft.Phone.Shell
     {
         public string Title { get; set; }
         internal virtual string Describe() { return "\"" + Title + "\""; }
-    }
-
-    public class StandardTileData : ShellTileData
-    {
-        public string BackTitle { get; set; }
-        public string BackContent { get; set; }
-        public Uri BackgroundImage { get; set; }
     }
 
     public class FlipTileData : ShellTileData

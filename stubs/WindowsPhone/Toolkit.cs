@@ -47,7 +47,6 @@ namespace Microsoft.Phone.Controls
         public int SelectedIndex { get { return (int)GetValue(SelectedIndexProperty); } set { SetValue(SelectedIndexProperty, value); } }
         public object Header { get { return GetValue(HeaderProperty); } set { SetValue(HeaderProperty, value); } }
         public DataTemplate FullModeItemTemplate { get; set; }
-        public string FullModeHeader { get; set; }
         public ListPickerMode ListPickerMode { get; private set; }
 
         public object SelectedItem

@@ -14,7 +14,6 @@ namespace System.Windows
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum FlowDirection { LeftToRight, RightToLeft }
     public enum TextWrapping { NoWrap, Wrap }
-    public enum TextAlignment { Center, Left, Right, Justify }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
@@ -66,7 +65,6 @@ namespace System.Windows
 
         public string Name { get; set; }
         public FrameworkElement Parent { get; private set; }
-        public object Tag { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
         public FlowDirection FlowDirection { get; set; }
@@ -85,7 +83,6 @@ namespace System.Windows
         }
 
         public event RoutedEventHandler Loaded;
-        public event RoutedEventHandler Unloaded;
 
         /// <summary>The names that the XAML loaded into this element declared, or null.</summary>
         internal Dictionary<string, object> NameScope;
@@ -128,9 +125,8 @@ namespace System.Windows
         {
             Style style = e.NewValue as Style;
             d.styleValues.Clear();
-            for (; style != null; style = style.BasedOn)
-                foreach (Setter setter in style.Setters)
-                    if (!d.styleValues.ContainsKey(setter.Property)) d.SetStyleValue(setter.Property, setter.Value);
+            if (style != null)
+                foreach (Setter setter in style.Setters) d.SetStyleValue(setter.Property, setter.Value);
         }
 
         /// <summary>Joins a child to this element, and raises Loaded below it when this one is loaded.</summary>
@@ -167,7 +163,6 @@ namespace System.Windows
             IsLoaded = false;
             foreach (UIElement child in new List<UIElement>(VisualChildren))
                 if (child is FrameworkElement) ((FrameworkElement)child).RaiseUnloaded();
-            if (Unloaded != null) Unloaded(this, new RoutedEventArgs { OriginalSource = this });
         }
     }
 
@@ -203,7 +198,6 @@ namespace System.Windows
         public Style() { Setters = new List<Setter>(); }
         public Style(Type targetType) : this() { TargetType = targetType; }
         public Type TargetType { get; set; }
-        public Style BasedOn { get; set; }
         public List<Setter> Setters { get; private set; }
     }
 }
@@ -226,8 +220,6 @@ namespace System.Windows.Markup
 
 namespace System.Windows.Controls
 {
-    public enum Orientation { Vertical, Horizontal }
-
     public class UIElementCollection : Collection<UIElement>
     {
         readonly FrameworkElement owner;
@@ -250,7 +242,6 @@ namespace System.Windows.Controls
 
     public class StackPanel : Panel
     {
-        public Orientation Orientation { get; set; }
     }
 
     public enum GridUnitType { Auto, Pixel, Star }
@@ -315,7 +306,6 @@ namespace System.Windows.Controls
         public FontFamily FontFamily { get { return (FontFamily)GetValue(FontFamilyProperty); } set { SetValue(FontFamilyProperty, value); } }
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
         public TextWrapping TextWrapping { get; set; }
-        public TextAlignment TextAlignment { get; set; }
     }
 
     public class Image : FrameworkElement
@@ -339,7 +329,6 @@ namespace System.Windows.Controls
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
         public Brush Background { get; set; }
         public Brush BorderBrush { get; set; }
-        public Thickness Padding { get; set; }
 
         public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 

@@ -92,11 +92,13 @@ namespace NetworkSetting.Tests
 
                 Assert.Contains("text[ForwardAllCallsCtrl/StatusInfoText] \"Saving...\"", shell.Send("toggle ForwardAllCallsCtrl/EnableForwarding"));
                 screen = shell.Send("wait 800");
+                Assert.Contains("phone: sim1 forwarding all = +358401234567", shell.Output);
                 Assert.Contains("check[ForwardAllCallsCtrl/EnableForwarding] [x] \"Forward all calls\"", screen);
                 Assert.DoesNotContain("ForwardWhenBusyCtrl/ForwardingChoice", screen);
 
                 shell.Send("toggle ForwardAllCallsCtrl/EnableForwarding");
                 screen = shell.Send("wait 2500");
+                Assert.Contains("phone: sim1 forwarding all = off", shell.Output);
                 Assert.Contains("check[ForwardAllCallsCtrl/EnableForwarding] [ ] \"Forward all calls\"", screen);
                 Assert.Contains("picker[ForwardAllCallsCtrl/ForwardingChoice] \"\" *Anna Virtanen*", screen);
                 Assert.Contains("picker[ForwardWhenBusyCtrl/ForwardingChoice]", screen);
