@@ -46,7 +46,7 @@ namespace System.Windows
         /// <summary>A tap on this element, bubbling up its parents until a handler marks it handled.</summary>
         internal void RaiseTap()
         {
-            GestureEventArgs e = new GestureEventArgs { OriginalSource = this };
+            GestureEventArgs e = new GestureEventArgs();
             for (UIElement element = this; element != null && !e.Handled; element = element is FrameworkElement ? ((FrameworkElement)element).Parent : null)
                 if (element.Tap != null) element.Tap(element, e);
         }
@@ -84,7 +84,7 @@ namespace System.Windows.Controls.Primitives
         /// <summary>A tap on the button: its Tap, then its Click.</summary>
         internal virtual void OnClick()
         {
-            if (Click != null) Click(this, new RoutedEventArgs { OriginalSource = this });
+            if (Click != null) Click(this, new RoutedEventArgs());
         }
     }
 
@@ -107,7 +107,7 @@ namespace System.Windows.Controls.Primitives
         {
             ToggleButton button = (ToggleButton)d;
             RoutedEventHandler handler = (bool?)e.NewValue == true ? button.Checked : button.Unchecked;
-            if (handler != null) handler(button, new RoutedEventArgs { OriginalSource = button });
+            if (handler != null) handler(button, new RoutedEventArgs());
         }
     }
 
@@ -201,7 +201,7 @@ namespace System.Windows.Controls
         internal void Blur()
         {
             Focused = null;
-            if (LostFocus != null) LostFocus(this, new RoutedEventArgs { OriginalSource = this });
+            if (LostFocus != null) LostFocus(this, new RoutedEventArgs());
         }
     }
 
@@ -330,7 +330,7 @@ namespace System.Windows.Documents
         public event RoutedEventHandler Click;
 
         internal override string TextShown { get { return "[" + string.Concat(Inlines.Select(i => i.TextShown)) + "]"; } }
-        internal void RaiseClick() { if (Click != null) Click(this, new RoutedEventArgs { OriginalSource = this }); }
+        internal void RaiseClick() { if (Click != null) Click(this, new RoutedEventArgs()); }
     }
 
     [ContentProperty("Inlines")]

@@ -18,16 +18,13 @@ namespace System.Windows.Navigation
         public object Content { get; private set; }
         public Uri Uri { get; private set; }
         public NavigationMode NavigationMode { get; internal set; }
-        public bool IsNavigationInitiator { get; internal set; }
     }
 
     public class NavigatingCancelEventArgs : CancelEventArgs
     {
-        public NavigatingCancelEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; IsCancelable = true; }
+        public NavigatingCancelEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; }
         public Uri Uri { get; private set; }
         public NavigationMode NavigationMode { get; private set; }
-        public bool IsCancelable { get; internal set; }
-        public bool IsNavigationInitiator { get; internal set; }
     }
 
     public class NavigationFailedEventArgs : EventArgs
@@ -71,8 +68,6 @@ namespace System.Windows.Navigation
         public bool CanGoBack { get { return frame.CanGoBack; } }
         public IEnumerable<JournalEntry> BackStack { get { return frame.BackStack; } }
         public JournalEntry RemoveBackEntry() { return frame.RemoveBackEntry(); }
-        public Uri Source { get { return frame.Source; } }
-        public Uri CurrentSource { get { return frame.CurrentSource; } }
     }
 }
 
@@ -86,7 +81,6 @@ namespace System.Windows.Controls
         public Frame() { service = new NavigationService(this); }
 
         public UriMapperBase UriMapper { get; set; }
-        public Uri Source { get { return CurrentSource; } }
         public Uri CurrentSource { get; private set; }
         /// <summary>The page's own URI, after the URI mapper: what the shell names the page by.</summary>
         internal Uri ShownSource { get; private set; }
@@ -121,7 +115,7 @@ namespace System.Windows.Controls
         void Go(Uri uri, NavigationMode mode, JournalEntry entry)
         {
             PhoneApplicationPage from = Content as PhoneApplicationPage;
-            NavigatingCancelEventArgs navigating = new NavigatingCancelEventArgs(uri, mode) { IsNavigationInitiator = true };
+            NavigatingCancelEventArgs navigating = new NavigatingCancelEventArgs(uri, mode);
             if (Navigating != null) Navigating(this, navigating);
             if (from != null) from.RaiseNavigatingFrom(navigating);
             if (navigating.Cancel) return;
@@ -141,7 +135,7 @@ namespace System.Windows.Controls
             }
             if (entry != null) backStack.Remove(entry);
 
-            NavigationEventArgs args = new NavigationEventArgs(to, mapped) { NavigationMode = mode, IsNavigationInitiator = true };
+            NavigationEventArgs args = new NavigationEventArgs(to, mapped) { NavigationMode = mode };
             if (from != null)
             {
                 from.RaiseNavigatedFrom(args);
@@ -189,7 +183,7 @@ namespace System.Windows.Controls
             PhoneApplicationPage from = Content as PhoneApplicationPage;
             if (from == null) return;
             Uri external = new Uri("app://external/");
-            from.RaiseNavigatingFrom(new NavigatingCancelEventArgs(external, mode) { IsCancelable = false });
+            from.RaiseNavigatingFrom(new NavigatingCancelEventArgs(external, mode));
             from.RaiseNavigatedFrom(new NavigationEventArgs(null, external) { NavigationMode = mode });
         }
 

@@ -25,13 +25,11 @@ namespace Microsoft.Phone.Controls
     {
         public PhoneApplicationPage()
         {
-            State = new Dictionary<string, object>();
             Orientation = PageOrientation.Portrait;
         }
 
         public NavigationService NavigationService { get; internal set; }
         public NavigationContext NavigationContext { get; internal set; }
-        public IDictionary<string, object> State { get; private set; }
         public SupportedPageOrientation SupportedOrientations { get; set; }
         public PageOrientation Orientation { get; set; }
         public IApplicationBar ApplicationBar { get; set; }
@@ -63,10 +61,7 @@ namespace Microsoft.Phone.Shell
     public sealed class ClosingEventArgs : EventArgs { }
     public sealed class DeactivatedEventArgs : EventArgs { }
 
-    public sealed class ActivatedEventArgs : EventArgs
-    {
-        public bool IsApplicationInstancePreserved { get; internal set; }
-    }
+    public sealed class ActivatedEventArgs : EventArgs { }
 
     /// <summary>The app's lifetime object; the phone raises its events.</summary>
     public class PhoneApplicationService
@@ -74,11 +69,9 @@ namespace Microsoft.Phone.Shell
         public PhoneApplicationService()
         {
             Current = this;
-            State = new Dictionary<string, object>();
         }
 
         public static PhoneApplicationService Current { get; private set; }
-        public IDictionary<string, object> State { get; private set; }
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
 
         public event EventHandler<LaunchingEventArgs> Launching;
@@ -87,7 +80,7 @@ namespace Microsoft.Phone.Shell
         public event EventHandler<ClosingEventArgs> Closing;
 
         internal void RaiseLaunching() { if (Launching != null) Launching(this, new LaunchingEventArgs()); }
-        internal void RaiseActivated() { if (Activated != null) Activated(this, new ActivatedEventArgs { IsApplicationInstancePreserved = true }); }
+        internal void RaiseActivated() { if (Activated != null) Activated(this, new ActivatedEventArgs()); }
         internal void RaiseDeactivated() { if (Deactivated != null) Deactivated(this, new DeactivatedEventArgs()); }
         internal void RaiseClosing() { if (Closing != null) Closing(this, new ClosingEventArgs()); }
     }

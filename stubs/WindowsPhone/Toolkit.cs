@@ -30,7 +30,7 @@ namespace Microsoft.Phone.Controls
         {
             ToggleSwitch toggle = (ToggleSwitch)d;
             EventHandler<RoutedEventArgs> handler = (bool?)e.NewValue == true ? toggle.Checked : toggle.Unchecked;
-            if (handler != null) handler(toggle, new RoutedEventArgs { OriginalSource = toggle });
+            if (handler != null) handler(toggle, new RoutedEventArgs());
         }
     }
 

@@ -19,7 +19,6 @@ namespace System.Windows
 
     public class RoutedEventArgs : EventArgs
     {
-        public object OriginalSource { get; internal set; }
     }
 
     public struct Thickness
@@ -152,7 +151,7 @@ namespace System.Windows
         {
             if (IsLoaded) return;
             IsLoaded = true;
-            if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this });
+            if (Loaded != null) Loaded(this, new RoutedEventArgs());
             foreach (UIElement child in new List<UIElement>(VisualChildren))
                 if (child is FrameworkElement) ((FrameworkElement)child).RaiseLoaded();
         }

@@ -233,22 +233,12 @@ namespace System.Windows.Markup
             }
         }
 
-        /// <summary>A resource by key: the objects being built, outermost last, then the app's, then the theme's.</summary>
+        /// <summary>A resource by key: the objects being built, innermost first, then the app's, then the theme's.</summary>
         static object FindResource(string key, Context context)
         {
             for (int i = context.Building.Count - 1; i >= 0; i--)
             {
-                ResourceDictionary resources = context.Building[i] as ResourceDictionary;
-                if (context.Building[i] is FrameworkElement) resources = ((FrameworkElement)context.Building[i]).Resources;
-                if (resources != null && resources.Contains(key)) return resources[key];
-            }
-            return FindResource(key, context.Building);
-        }
-
-        internal static object FindResource(string key, IEnumerable<object> building)
-        {
-            foreach (object o in building.Reverse())
-            {
+                object o = context.Building[i];
                 ResourceDictionary resources = o is FrameworkElement ? ((FrameworkElement)o).Resources : o as ResourceDictionary;
                 if (resources != null && resources.Contains(key)) return resources[key];
             }
