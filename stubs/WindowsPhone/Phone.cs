@@ -1,7 +1,6 @@
 // Stand-in for the phone's application model (Microsoft.Phone): the frame and its pages, the
 // application service with its lifetime events, the system tray and the device's properties.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
