@@ -68,6 +68,8 @@ namespace NetworkSetting.Tests
             using (PhoneShellRun shell = Open(""))
             {
                 Assert.Contains("picker[SDListPicker] \"Smart Dual SIM\" *off* | between SIMs | SIM 1 to SIM 2 | SIM 2 to SIM 1", shell.Screen);
+                Assert.Contains("text[SmartDualInfoText] \"Forward calls between your SIMs when one can't be reached.\"", shell.Screen);
+                Assert.DoesNotContain("button[ButtonRetry]", shell.Screen);
                 string screen = PickWithNumbers(shell, 1);
                 Assert.Contains("phone: registry Software\\OEM\\Nokia\\NetworkPlus\\SmartDualSIM = 1", shell.Output);
                 Assert.Contains("phone: sim1 forwarding unreachable = 0409876543", shell.Output);
@@ -100,24 +102,57 @@ namespace NetworkSetting.Tests
         }
 
         [Fact]
-        public void AFailedSettingOffersRetryThreeTimesThenOnlyOk()
+        public void AFailedSettingOffersRetryThreeTimesThenOnlyOkAndThePageKeepsItsRetry()
         {
             using (PhoneShellRun shell = Open("network.barred=0409876543"))
             {
                 string screen = PickWithNumbers(shell, 1);
                 Assert.Contains("text[FinalSDVerdict] \"Dual SIM error\"", screen);
                 Assert.Contains("text[CFUnreachableSIM1Status] \"Not set\"", screen);
-                for (int retry = 0; retry < 2; retry++)
+                for (int retry = 0; retry < 3; retry++)
                 {
-                    Assert.Contains("button[ButtonRetry] \"retry\"", screen);
+                    Assert.Contains("  button[ButtonRetry] \"retry\"", screen);
                     shell.Send("tap ButtonRetry");
                     screen = shell.Send("wait 3000");
                 }
+                Assert.Contains("button[ButtonOkSingle] \"ok\"", screen);
+                Assert.DoesNotContain("  button[ButtonRetry]", screen);
+
+                screen = shell.Send("tap ok");
+                Assert.Contains("text[SmartDualInfoText] \"Forwarding couldn't be set.\"", screen);
                 Assert.Contains("button[ButtonRetry] \"retry\"", screen);
+
+                // A number that the network takes, then the page's retry.
+                shell.Send("tap Sim2ArrowDown");
+                shell.Send("wait 1500");
+                shell.Send("select PhoneNumber2Selection 2");
+                shell.Send("type PhoneNumber2 0401112222");
+                shell.Send("tap done");
                 shell.Send("tap ButtonRetry");
                 screen = shell.Send("wait 3000");
-                Assert.Contains("button[ButtonOkSingle] \"ok\"", screen);
-                Assert.DoesNotContain("button[ButtonRetry] \"retry\"\n  ", screen.Replace("\r", ""));
+                Assert.Contains("phone: sim1 forwarding unreachable = 0401112222", shell.Output);
+                Assert.Contains("text[SmartDualInfoText] \"Forward calls between your SIMs when one can't be reached.\"", screen);
+                Assert.DoesNotContain("button[ButtonRetry]", screen);
+            }
+        }
+
+        [Fact]
+        public void AFailedRemovalSaysSoAndItsRetryRemovesTheRest()
+        {
+            using (PhoneShellRun shell = Open("registry=Software\\OEM\\Nokia\\NetworkPlus;SmartDualSIM;1\n" +
+                "sim1.forward.unreachable=+358409876543\nsim2.forward.unreachable=+358401234567\nnetwork.refusals=3"))
+            {
+                shell.Send("select SDListPicker 0");
+                shell.Send("wait 3000");
+                string screen = shell.Send("tap ok");
+                Assert.Contains("text[SmartDualInfoText] \"Old forwarding couldn't be removed.\"", screen);
+                Assert.Contains("button[ButtonRetry] \"retry\"", screen);
+
+                shell.Send("tap ButtonRetry");
+                screen = shell.Send("wait 3000");
+                Assert.Contains("phone: sim1 call waiting = off", shell.Output);
+                Assert.Contains("text[SmartDualInfoText] \"Forward calls between your SIMs when one can't be reached.\"", screen);
+                Assert.DoesNotContain("button[ButtonRetry]", screen);
             }
         }
 
