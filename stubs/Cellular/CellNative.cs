@@ -65,8 +65,10 @@ namespace CellNative
             Device.Log("sms encoding = " + mode);
         }
 
+        /// <summary>Restarts the phone for a service update, unless the device file says service.restart=fail.</summary>
         public bool ServiceUpdateRestart()
         {
+            if (Device.Setting("service.restart", "ok") == "fail") return false;
             Device.Log("phone restart for service update");
             return true;
         }

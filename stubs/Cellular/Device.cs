@@ -128,10 +128,11 @@ namespace Cellular
         /// <summary>
         /// Whether the network answers this call-setting request: network.answers (default 1), not
         /// while network.refusals still counts requests that it turns down, and not for forwarding
-        /// to a number of network.barred.
+        /// to a number of network.barred, nor for a slot (from 1) that holds no card.
         /// </summary>
-        public static bool Answers(string forwardTo = null)
+        public static bool Answers(string forwardTo = null, int slot = 0)
         {
+            if (slot > 0 && !Slot(slot).Inserted) return false;
             if (forwardTo != null && Array.IndexOf(Setting("network.barred", "").Split(','), forwardTo) >= 0) return false;
             int refusals = int.Parse(Setting("network.refusals", "0"));
             if (refusals > 0)

@@ -185,41 +185,41 @@ namespace NetworkPlusCellularPRT
 
         public Task GetCallWaitingSettings(int slot)
         {
-            bool answers = Device.Answers();
+            bool answers = Device.Answers(null, slot);
             return Device.Later(() => Device.Raise(GetCallWaitingSettingsDataReady, h => h(Device.Result(answers), Device.Slot(slot).Waiting ? 1 : 0, "0", slot)));
         }
 
         public Task SetCallWaitingSetting(bool enable, int slot)
         {
-            bool answers = Device.Answers();
+            bool answers = Device.Answers(null, slot);
             if (answers) Device.Slot(slot).SetWaiting(enable);
             return Device.Later(() => Device.Raise(SetCallWaitingDone, h => h(Device.Result(answers), 0)));
         }
 
         public Task GetCallForwardingSettings(RilCallForwardingReason reason, int slot)
         {
-            bool answers = Device.Answers();
+            bool answers = Device.Answers(null, slot);
             string number = Device.Slot(slot).Forwarding[Reasons[(int)reason]];
             return Device.Later(() => Device.Raise(GetCallForwardingSettingsDataReady, h => h(Device.Result(answers), number == "" ? 0 : 1, (int)reason, number)));
         }
 
         public Task AddCallForwarding(string number, RilCallForwardingReason reason, bool hasPlus, int slot)
         {
-            bool answers = Device.Answers((hasPlus ? "+" : "") + number);
+            bool answers = Device.Answers((hasPlus ? "+" : "") + number, slot);
             if (answers) Device.Slot(slot).SetForwarding(Reasons[(int)reason], (hasPlus ? "+" : "") + number);
             return Device.Later(() => Device.Raise(AddCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
 
         public Task SetCallForwardingStatus(RilCallForwardingReason reason, RilSERVICESETTINGSSTATUS status, int slot)
         {
-            bool answers = Device.Answers();
+            bool answers = Device.Answers(null, slot);
             if (answers && status == RilSERVICESETTINGSSTATUS.RIL_SERVICE_SETTING_DISABLED) Device.Slot(slot).SetForwarding(Reasons[(int)reason], "");
             return Device.Later(() => Device.Raise(SetCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }
 
         public Task RemoveCallForwardingSettings(RilCallForwardingReason reason, int slot)
         {
-            bool answers = Device.Answers();
+            bool answers = Device.Answers(null, slot);
             if (answers) Device.Slot(slot).SetForwarding(Reasons[(int)reason], "");
             return Device.Later(() => Device.Raise(RemoveCallForwardingDone, h => h(Device.Result(answers), (int)reason)));
         }

@@ -39,8 +39,14 @@ namespace Microsoft.Phone
         {
             chooser = kind;
             chooserAnswer = answer;
+            LeaveApp();
+        }
+
+        /// <summary>The app goes to the background: its page is navigated from, then Deactivated, unless the page ended the app.</summary>
+        internal static void LeaveApp()
+        {
             PhoneApplicationFrame.Last.LeaveApp(System.Windows.Navigation.NavigationMode.New);
-            Service(s => s.RaiseDeactivated());
+            if (!closed) Service(s => s.RaiseDeactivated());
         }
 
         internal static void Terminate()
@@ -160,8 +166,11 @@ namespace Microsoft.Phone
                 case "select": Select(argument); break;
                 case "type": Type(argument); break;
                 case "choose": Choose(argument); break;
-                case "deactivate": Service(s => s.RaiseDeactivated()); break;
-                case "activate": Service(s => s.RaiseActivated()); break;
+                case "deactivate": LeaveApp(); break;
+                case "activate":
+                    Service(s => s.RaiseActivated());
+                    PhoneApplicationFrame.Last.ReturnFromChooser();
+                    break;
                 default: throw new CommandException("unknown command " + words[0]);
             }
         }
@@ -187,9 +196,10 @@ namespace Microsoft.Phone
             }
         }
 
+        /// <summary>Closing, which the phone doesn't raise after the app called Terminate.</summary>
         static void Close()
         {
-            Service(s => s.RaiseClosing());
+            if (!closed) Service(s => s.RaiseClosing());
             closed = true;
         }
 

@@ -119,6 +119,8 @@ namespace Microsoft.Phone.Shell
             if (tiles.Any(t => t.NavigationUri.OriginalString == navigationUri.OriginalString)) throw new InvalidOperationException("Tiles can only be created once");
             tiles.Add(new ShellTile { NavigationUri = navigationUri, Data = initialData });
             PhoneHost.Report("pinned tile " + navigationUri.OriginalString + " " + initialData.Describe());
+            // The phone shows the new tile on Start: the app goes to the background.
+            Deployment.Current.Dispatcher.BeginInvoke(PhoneHost.LeaveApp);
         }
 
         public void Update(ShellTileData data)

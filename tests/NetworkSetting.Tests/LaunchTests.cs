@@ -60,15 +60,16 @@ namespace NetworkSetting.Tests
         }
 
         [Fact]
-        public void RestartingLaterSendsAReminderToastThatBringsThePromptBack()
+        public void RestartingLaterOrLeavingSendsAReminderToastThatBringsThePromptBack()
         {
-            using (PhoneShellRun shell = Start("service.update=pending", launchUri: Register(Whitelisted), wait: 0))
-            {
-                shell.Send("tap accept");
-                string screen = shell.Send("tap cancel");
-                Assert.Contains("phone: toast \"Restart needed\" \"Restart your phone to finish caller ID setup.\" " + Toast, screen);
-                Assert.Contains("== app closed", screen);
-            }
+            foreach (string leave in new[] { "tap cancel", "deactivate" })
+                using (PhoneShellRun shell = Start("service.update=pending", launchUri: Register(Whitelisted), wait: 0))
+                {
+                    shell.Send("tap accept");
+                    string screen = shell.Send(leave);
+                    Assert.Contains("phone: toast \"Restart needed\" \"Restart your phone to finish caller ID setup.\" " + Toast, screen);
+                    Assert.Contains("== app closed", screen);
+                }
             using (PhoneShellRun shell = Start("", launchUri: Toast, wait: 0))
                 Assert.Contains("text[TextBlockNotes] \"To finish setting up CallerApp, your phone needs to restart.\"", shell.Screen);
         }
@@ -106,7 +107,7 @@ namespace NetworkSetting.Tests
         }
 
         [Fact]
-        public void LifecycleEventsReachAnalyticsAndClosingShutsTheCellularLayer()
+        public void GoingToTheBackgroundAndBackLeavesAndReturnsToThePageAndClosingShutsTheCellularLayer()
         {
             string record = Path.GetTempFileName();
             try
@@ -115,6 +116,8 @@ namespace NetworkSetting.Tests
                 using (PhoneShellRun shell = new PhoneShellRun("NetworkSetting", new Dictionary<string, string> { { "PHONE_DEVICE_FILE", Device }, { "ANALYTICS_RECORD", record } }))
                 {
                     shell.Send("wait 300");
+                    shell.Send("toggle Force3GSwitch");
+                    shell.Send("tap ok");
                     shell.Send("deactivate");
                     shell.Send("activate");
                     string screen = shell.Send("quit");
@@ -122,7 +125,8 @@ namespace NetworkSetting.Tests
                     Assert.Contains("phone: femtocell search client closed", screen);
                 }
                 Assert.Equal(new[] { "instance network+ 2.0", "consent ConsentResponseYes", "start AppScreen", "domain MainPage: Initialized",
-                    "deactivate AppScreen", "instance network+ 2.0", "consent ConsentResponseYes", "activate AppScreen", "stop AppScreen" }, File.ReadAllLines(record));
+                    "user MainPage: Force3G_Enabled", "deactivate AppScreen", "instance network+ 2.0", "consent ConsentResponseYes", "activate AppScreen",
+                    "domain MainPage: Initialized", "stop AppScreen" }, File.ReadAllLines(record));
             }
             finally
             {
