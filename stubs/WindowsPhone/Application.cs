@@ -63,15 +63,20 @@ namespace System.Windows
             XamlReader.LoadComponent(component, ReadResource(resourceLocator));
         }
 
-        /// <summary>The text of the resource that a component URI names.</summary>
-        internal static string ReadResource(Uri uri)
+        /// <summary>The resource that a component URI (or a path in the app) names, or null when there is none.</summary>
+        internal static Stream OpenResource(Uri uri)
         {
             string path = uri.OriginalString.TrimStart('/');
             int split = path.IndexOf(";component/", StringComparison.Ordinal);
             Assembly assembly = split < 0 ? Current.GetType().Assembly : Assembly.Load(path.Substring(0, split));
-            string name = split < 0 ? path : path.Substring(split + ";component/".Length);
-            Stream stream = assembly.GetManifestResourceStream(name);
-            if (stream == null) throw new IOException("No resource " + name + " in " + assembly.GetName().Name);
+            return assembly.GetManifestResourceStream(split < 0 ? path : path.Substring(split + ";component/".Length));
+        }
+
+        /// <summary>The text of the resource that a component URI names.</summary>
+        internal static string ReadResource(Uri uri)
+        {
+            Stream stream = OpenResource(uri);
+            if (stream == null) throw new IOException("No resource " + uri.OriginalString);
             using (StreamReader reader = new StreamReader(stream)) return reader.ReadToEnd();
         }
     }

@@ -377,7 +377,9 @@ namespace Microsoft.Phone
             if (element is Image)
             {
                 BitmapImage source = ((Image)element).Source as BitmapImage;
-                return "image" + name + " " + (source == null || source.UriSource == null ? "(none)" : source.UriSource.OriginalString);
+                if (source == null || source.UriSource == null) return "image" + name + " (none)";
+                using (Stream image = Application.OpenResource(source.UriSource))
+                    return "image" + name + " " + source.UriSource.OriginalString + (image == null ? " (missing)" : "");
             }
             if (element is ToggleSwitch)
             {

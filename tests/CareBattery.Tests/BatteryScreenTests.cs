@@ -26,6 +26,7 @@ namespace CareBattery.Tests
                 Assert.Contains("text[ChargeStaus] \" (Discharging)\"", screen);
                 Assert.Contains("text[ChargePercentage] \"Charged  72%\"", screen);
                 Assert.Contains("image[ChargeImg] /CareBattery;component/qgn_charging_large4.png", screen);
+                Assert.DoesNotContain("(missing)", screen);
 
                 File.WriteAllText(gauge, "Voltage=3850\nAvgCurr=500\nStateOfChg=95\n");
                 screen = shell.Send("wait 1500");
@@ -33,6 +34,7 @@ namespace CareBattery.Tests
                 Assert.Contains("text[ChargeStaus] \" (Charging)\"", screen);
                 Assert.Contains("text[ChargePercentage] \"Charged  95%\"", screen);
                 Assert.Contains("qgn_charging_large5.png", screen);
+                Assert.DoesNotContain("(missing)", screen);
 
                 Assert.Contains("== app closed", shell.Send("back"));
                 Assert.True(shell.HasExited(5000));
