@@ -175,8 +175,8 @@ namespace System.Windows.Controls
         }
 
         /// <summary>
-        /// The page is left for outside the app: New for a chooser that opens over it (the page is
-        /// returned to after), Back for the Back key where no page is behind (the app ends).
+        /// The page is left for outside the app: New for Start, a chooser or a pinned tile (the page
+        /// is returned to after), Back for the Back key where no page is behind (the app ends).
         /// </summary>
         internal void LeaveApp(NavigationMode mode)
         {
@@ -187,7 +187,8 @@ namespace System.Windows.Controls
             from.RaiseNavigatedFrom(new NavigationEventArgs(null, external) { NavigationMode = mode });
         }
 
-        internal void ReturnFromChooser()
+        /// <summary>The app comes back from outside to the page it left.</summary>
+        internal void ReturnToApp()
         {
             PhoneApplicationPage to = Content as PhoneApplicationPage;
             if (to != null) to.RaiseNavigatedTo(new NavigationEventArgs(to, CurrentSource) { NavigationMode = NavigationMode.Back });

@@ -169,7 +169,7 @@ namespace Microsoft.Phone
                 case "deactivate": LeaveApp(); break;
                 case "activate":
                     Service(s => s.RaiseActivated());
-                    PhoneApplicationFrame.Last.ReturnFromChooser();
+                    PhoneApplicationFrame.Last.ReturnToApp();
                     break;
                 default: throw new CommandException("unknown command " + words[0]);
             }
@@ -265,7 +265,7 @@ namespace Microsoft.Phone
             chooserAnswer = null;
             Service(s => s.RaiseActivated());
             answer(name, contact == null ? null : contact.PhoneNumbers.First().PhoneNumber);
-            PhoneApplicationFrame.Last.ReturnFromChooser();
+            PhoneApplicationFrame.Last.ReturnToApp();
         }
 
         /// <summary>An element by its name path, else by its shown text; open popups come first, then the app bar, then the page.</summary>
