@@ -65,7 +65,7 @@ namespace CareBattery
             InitializeComponent();
 
             // The timer is created only when the stored status equals OK; otherwise no timer
-            // exists here, though OnNavigatedTo still creates one on arrival.
+            // exists here, and OnNavigatedTo creates none either.
             uint status = (uint)Application.Current.Resources["OddtComStatus"];
 
             if (status == OK)
@@ -180,8 +180,8 @@ namespace CareBattery
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
             // Creation is skipped when the constructor's timer is still live, avoiding a second
-            // Tick subscription on first arrival.
-            if (timer == null)
+            // Tick subscription on first arrival, and when there is no battery object to read.
+            if (timer == null && batteryObject != null)
             {
                 timer = new DispatcherTimer();
                 timer.Interval = TimeSpan.FromSeconds(1);

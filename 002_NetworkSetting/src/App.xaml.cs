@@ -67,7 +67,7 @@ namespace NetworkSetting
         private static bool _useBlueRegisteryPath = false;
         
         /// <summary>
-        /// Set by FindOSVersion, which runs only on a fresh launch.
+        /// Set by FindOSVersion, which runs on a launch and on an activation in a new process.
         /// </summary>
         public static bool UseBlueRegisteryPath
         {
@@ -150,8 +150,9 @@ namespace NetworkSetting
         // This code will not execute when the application is reactivated
         private void Application_Launching(object sender, LaunchingEventArgs e)
         {
-            // These three steps run only on launch, not on Activated. Native, RPCSearch and
-            // UseBlueRegisteryPath keep their launch values while the process lives.
+            // These three steps run here and, when the process was not kept in the background, on
+            // Activated. Native, RPCSearch and UseBlueRegisteryPath keep their values while the
+            // process lives.
             FindOSVersion();
 
             InitializeCellcore();
@@ -178,6 +179,14 @@ namespace NetworkSetting
         // This code will not execute when the application is first launched
         private void Application_Activated(object sender, ActivatedEventArgs e)
         {
+            // A new process was started for the app, so its launch steps have not run in it.
+            if (!e.IsApplicationInstancePreserved)
+            {
+                FindOSVersion();
+                InitializeCellcore();
+                InitializeRPCClient();
+            }
+
             CurrentScreen = "AppScreen";
 
             // Replaces any earlier proxy. Its handler calls Activate instead of Start.

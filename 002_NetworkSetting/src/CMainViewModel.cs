@@ -178,17 +178,17 @@ namespace NetworkSetting
 
         private void OnUiccInfoFailedCallBack()
         {
-            // This flag is set synchronously, before the retry is queued on the dispatcher.
-            App.gViewModel.MainPageData.OemCellularInitializationSucceeded = false;
+            // The flag is bound data, so it is set on the dispatcher, before the retry.
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
+                App.gViewModel.MainPageData.OemCellularInitializationSucceeded = false;
                 GetInfoAfterFailedCallBack();
             });
         }
 
         private static void OnUiccDataFailedCallBack()
         {
-            App.gViewModel.MainPageData.UiccDataInitializationSucceeded = false;
+            Deployment.Current.Dispatcher.BeginInvoke(() => App.gViewModel.MainPageData.UiccDataInitializationSucceeded = false);
         }
 
         private void InitUiccData()

@@ -212,8 +212,8 @@ namespace NetworkSetting
         }
 
         /// <summary>
-        /// Inserting or removing SIM 1 also drives SIM1LinkEnabled, so the link is never left on
-        /// for an empty slot.
+        /// Inserting or removing SIM 1 also drives SIM1LinkEnabled and the dual SIM picker, so
+        /// neither is left on for an empty slot.
         /// </summary>
         private bool _Uicc1Inserted = false;
         public bool Uicc1Inserted
@@ -226,10 +226,11 @@ namespace NetworkSetting
             {
                 if (value != _Uicc1Inserted)
                 {
-                    // The field is stored before SIM1LinkEnabled is set, because that setter reads
-                    // Uicc1Inserted and would otherwise see the old state.
+                    // The field is stored before SIM1LinkEnabled and the picker are set, because
+                    // their setters read Uicc1Inserted and would otherwise see the old state.
                     _Uicc1Inserted = value;
                     SIM1LinkEnabled = _Uicc1Inserted;
+                    DCSListPickerEnable = _Uicc1Inserted;
                     NotifyPropertyChanged("Uicc1Inserted");
                 }
             }

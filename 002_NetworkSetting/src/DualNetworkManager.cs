@@ -137,6 +137,8 @@ namespace NetworkSetting
 
                         // activate internal timeout timer
                         timeout = StartNewTimeout();
+                        // A minimized setting is not read, and this empty answer counts as read.
+                        result = string.Empty;
 
                         switch (setting)
                         {
@@ -158,7 +160,7 @@ namespace NetworkSetting
                             case DualSettingKind.ForwardWhenNoAnswerSIM1:
                                 {
                                     // A minimized forwarding setting is not read from the network
-                                    // in this cycle.
+                                    // in this cycle; it reports the empty answer.
                                     if (IsMinimizedForwardWhenNoAnswerSIM1)
                                     {
                                         break;
@@ -295,6 +297,7 @@ namespace NetworkSetting
             }
             else
             {
+                IsRefreshing = false;
                 emit(OemCanInitializationFailed, SettingOperation.Refresh);
 
             }
@@ -914,6 +917,7 @@ namespace NetworkSetting
             else
             {
                 emit(DualNetworkBusy);
+                IsSaving = true;
 
                 bool checkFinalStatus = true;
                 int criticalNetworkSettingsFailainReinitOemCan = 0;
@@ -925,9 +929,6 @@ namespace NetworkSetting
                 {
                     // first: block DataSIMMode
                     App.gViewModel.CallSettingsPageData.DataSIMMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
-                    // IsSaving is set only after reinitialization and the speed query, so a second
-                    // update can still start during those awaits.
-                    IsSaving = true;
                     App.gViewModel.CallSettingsPageData.OemCanNeedsReinitialization = false;
                     if (DualSaving != null)
                     {
@@ -1253,8 +1254,8 @@ protected async Task<string> GetCallWaiting(ThreadPoolTimer timeout, int SlotNo)
     string ret_result = null;
 
     EventHandler abort = null;
-    // The abort delegate detaches itself on the first timer tick, so a later timer cannot fire it
-    // again.
+    // The abort delegate detaches itself on the first timer tick, and the call detaches it once
+    // answered, so a later timer cannot fire it.
     abort = delegate
     {
         tpTimeout -= abort;
@@ -1291,6 +1292,7 @@ protected async Task<string> GetCallWaiting(ThreadPoolTimer timeout, int SlotNo)
     App.uiccInfoPrt.GetCallWaitingSettingsDataReady += captureResults;
     await App.uiccInfoPrt.GetCallWaitingSettings(SlotNo);
     
+    tpTimeout -= abort;
     return ret_result;
 }
 
@@ -1326,6 +1328,7 @@ protected async Task<bool> SetCallWaiting(string value, ThreadPoolTimer timeout,
     // Only the exact string "1" enables call waiting. Any other value, including "0" from the
     // remover, disables it.
     await App.uiccInfoPrt.SetCallWaitingSetting(value == "1", SlotNo);
+    tpTimeout -= abort;
     return ret_result;
 }
 
@@ -1381,6 +1384,7 @@ protected async Task<string> GetCallForwarding(RilCallForwardingReason forwardin
     };
     App.uiccInfoPrt.GetCallForwardingSettingsDataReady += captureResults;
     await App.uiccInfoPrt.GetCallForwardingSettings(forwardingReason, SlotNo);
+    tpTimeout -= abort;
     return ret_result;
 }
 
@@ -1453,6 +1457,7 @@ protected async Task<bool> SetCallForwarding(RilCallForwardingReason forwardingR
         await App.uiccInfoPrt.RemoveCallForwardingSettings(forwardingReason, SlotNo);
     }
 
+    tpTimeout -= abort;
     return ret_result;
 }
 #endregion

@@ -102,7 +102,9 @@ namespace NetworkSetting
                     {
                         Checking(this, new SettingEventArgs(currentSetting, null));
                     }
-                    timeout = StartNewTimeout();
+                    var timeout = StartNewTimeout();
+                    // A minimized setting is not read, and this empty answer counts as read.
+                    value = String.Empty;
                     switch (currentSetting)
                     {
                         case SettingKind.CallWaiting:
@@ -223,6 +225,7 @@ namespace NetworkSetting
             App.Log("NetworkManager/UpdateSetting: Cycle started");
             if (!IsRefreshing && !IsSaving)
             {
+                IsSaving = true;
                 string value = null;
                 CCallSettingsPageData data = App.gViewModel.CallSettingsPageData;
                 NetworkPlusCellularPRT.NetMode netMode;
@@ -230,11 +233,10 @@ namespace NetworkSetting
                 data.DataSIMMode = netMode;
                 emit(NetworkBusy);
                 emit(Saving, e.Setting, e.Value);
-                IsSaving = true;
 
                 ResetSettingfinalStates();
 
-                timeout = StartNewTimeout();
+                var timeout = StartNewTimeout();
                 switch (e.Setting)
                 {
                     case SettingKind.CallWaiting:
@@ -356,8 +358,6 @@ namespace NetworkSetting
             timeout.Start();
             return timeout;
         }
-
-        private System.Windows.Threading.DispatcherTimer timeout;
 
         private void emit(EventHandler handler)
         {

@@ -64,8 +64,7 @@ namespace NetworkSetting
 						// see RPC Demo: RPCSearch.m_SearchState == 0 case - function letsSearch()
 						// if (m_pSearch)->startSearching(); will startSearching
 						App.RPCSearch.startSearching ();
-						// Each call makes new timers and does not stop the ones already stored, so
-						// a repeated start leaves the earlier timers ticking as well.
+						// Each call makes new timers and stops the ones already stored.
 						StateCheckTimer = StartNewTimeout ();
 						SearchTextChangeTimer = StartSearchingTextChangeTimeout ();
 						break;
@@ -160,8 +159,10 @@ namespace NetworkSetting
 				if (SearchResultParam.m_SearchState == (byte)EntSearchState.ENT_STATE_SEARCH) {
 					emit (SearchConnectingState);
 					// Timers start again only when a timer has been made before and no manual
-					// search is marked ongoing; IsManualSearchOngoing is not set here.
+					// search is marked ongoing; the running search is then followed as a new one.
 					if (StateCheckTimer != null && !IsManualSearchOngoing) {
+						IsManualSearchOngoing = true;
+						SearchLength = 0;
 						StateCheckTimer = StartNewTimeout (); 
 						SearchTextChangeTimer = StartSearchingTextChangeTimeout ();
 					}
@@ -173,6 +174,9 @@ namespace NetworkSetting
 
 		private DispatcherTimer StartNewTimeout ()
 		{
+			if (StateCheckTimer != null) {
+				StateCheckTimer.Stop ();
+			}
 			DispatcherTimer retVal = new DispatcherTimer ();
 			retVal.Interval = TimeSpan.FromSeconds (StateCheckTimerTime);
 
@@ -183,6 +187,9 @@ namespace NetworkSetting
 
 		private DispatcherTimer StartSearchingTextChangeTimeout()
 		{ 
+			if (SearchTextChangeTimer != null) {
+				SearchTextChangeTimer.Stop ();
+			}
 			DispatcherTimer retVal = new DispatcherTimer ();
 			retVal.Interval = TimeSpan.FromSeconds (SearchTextChangeTimerTime); 
 			retVal.Tick += TimeToChangeText;
@@ -224,14 +231,14 @@ namespace NetworkSetting
 			if (SearchTextChangeTimer != null && SearchTextChangeTimer.IsEnabled) {
 				SearchTextChangeTimer.Stop ();	
 			}
-			// Other camping values emit neither event, yet analytics still logs a success bucket.
+			// Other camping values emit neither event. Only a connection goes to analytics.
 			if (SearchResultParam.m_isCampedStatus == (byte)EntSdkDllConstant.CS_IsCamped.ENT_CAMPED_YES) {
 				emit (SearchConnectedState);
+				// Handle analytics
+				ReportToAnalytics ();
 			} else if (SearchResultParam.m_isCampedStatus == (byte)EntSdkDllConstant.CS_IsCamped.ENT_CAMPED_NO) {
 				emit (SearchFailedState);
 			}
-			// Handle analytics
-			ReportToAnalytics ();
 		}
 
 		private void ReportToAnalytics()

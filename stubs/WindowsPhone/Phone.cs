@@ -60,7 +60,11 @@ namespace Microsoft.Phone.Shell
     public sealed class ClosingEventArgs : EventArgs { }
     public sealed class DeactivatedEventArgs : EventArgs { }
 
-    public sealed class ActivatedEventArgs : EventArgs { }
+    /// <summary>The phone stand-in keeps the app's process while it is in the background, so its instance is always preserved.</summary>
+    public sealed class ActivatedEventArgs : EventArgs
+    {
+        public bool IsApplicationInstancePreserved { get { return true; } }
+    }
 
     /// <summary>The app's lifetime object; the phone raises its events.</summary>
     public class PhoneApplicationService

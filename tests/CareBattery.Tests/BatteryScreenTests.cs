@@ -43,14 +43,14 @@ namespace CareBattery.Tests
         }
 
         [Fact]
-        public void WithoutAGaugeThePageOpensEmptyAndEachTickWritesItsFailure()
+        public void WithoutAGaugeThePageOpensEmptyAndReadsNothing()
         {
             File.Delete(gauge);
             using (PhoneShellRun shell = Start())
             {
                 Assert.Contains("text[CurrentVoltage] \"\"", shell.Screen);
                 string screen = shell.Send("wait 1500");
-                Assert.Contains("Object reference not set to an instance of an object.", screen);
+                Assert.DoesNotContain("Object reference not set to an instance of an object.", screen);
                 Assert.Contains("text[ChargePercentage] \"\"", screen);
                 Assert.Contains("image[ChargeImg] (none)", screen);
             }

@@ -1,3 +1,4 @@
+using System.IO;
 using PhoneApps.Tests;
 using Xunit;
 
@@ -95,6 +96,9 @@ namespace NetworkSetting.Tests
                 Assert.Contains("phone: sim1 forwarding all = +358401234567", shell.Output);
                 Assert.Contains("check[ForwardAllCallsCtrl/EnableForwarding] [x] \"Forward all calls\"", screen);
                 Assert.DoesNotContain("ForwardWhenBusyCtrl/ForwardingChoice", screen);
+                // Only the user's turn of a box is reported, not the page's own on reading or collapsing.
+                Assert.Contains("ForwardAllCallsCtrl_ForwardingEnabled", File.ReadAllText(Record));
+                Assert.DoesNotContain("ForwardWhenBusyCtrl_Forwarding", File.ReadAllText(Record));
 
                 shell.Send("toggle ForwardAllCallsCtrl/EnableForwarding");
                 screen = shell.Send("wait 2500");

@@ -1,3 +1,4 @@
+using System.IO;
 using PhoneApps.Tests;
 using Xunit;
 
@@ -36,6 +37,8 @@ namespace NetworkSetting.Tests
                 screen = shell.Send("wait 1500");
                 Assert.Contains("switch[CallWaitingCtrlSIM1/CallWaitingSwitch] \"\" on \"\"", screen);
                 Assert.Contains("picker[ForwardWhenNoAnswerCtrlSIM1/ForwardingChoice] \"\" *+358401110001*", screen);
+                Assert.Contains("check[ForwardWhenNoAnswerCtrlSIM1/EnableForwarding] [x]", screen);
+                Assert.DoesNotContain("ForwardWhenNoAnswerCtrlSIM1_ForwardingEnabled", File.ReadAllText(Record));
                 Assert.DoesNotContain("CallWaitingCtrlSIM2", screen);
 
                 Assert.Contains("text[CallWaitingCtrlSIM1/CallWaitingStatus] \"Saving...\"", shell.Send("toggle CallWaitingCtrlSIM1/CallWaitingSwitch"));
@@ -201,6 +204,16 @@ namespace NetworkSetting.Tests
                 shell.Send("wait 2500");
                 Assert.Contains("phone: sim2 forwarding unreachable = off", shell.Output);
                 Assert.Contains("phone: registry Software\\OEM\\Nokia\\NetworkPlus\\SmartDualSIM = 0", shell.Output);
+            }
+        }
+
+        [Fact]
+        public void RemovingSim1TurnsTheSmartDualPickerOff()
+        {
+            using (PhoneShellRun shell = Open("sim1.removedafter=1500"))
+            {
+                Assert.Contains("picker[SDListPicker] \"Smart Dual SIM\" *off* | between SIMs | SIM 1 to SIM 2 | SIM 2 to SIM 1\n", shell.Screen.Replace("\r", ""));
+                Assert.Contains("picker[SDListPicker] \"Smart Dual SIM\" *off* | between SIMs | SIM 1 to SIM 2 | SIM 2 to SIM 1 (disabled)", shell.Send("wait 1500"));
             }
         }
 

@@ -37,6 +37,9 @@ namespace NetworkSetting.Tests
             using (PhoneShellRun shell = Start("", launchUri: Register(Whitelisted), wait: 0))
             {
                 Assert.Contains("text[TextBlockNotes] \"Allow CallerApp to identify your callers?\"", shell.Screen);
+                // No restart is pending while the question is open, so leaving sends no reminder.
+                Assert.DoesNotContain("phone: toast", shell.Send("deactivate"));
+                Assert.Contains("text[TextBlockNotes] \"Allow CallerApp to identify your callers?\"", shell.Send("activate"));
                 string screen = shell.Send("tap accept");
                 Assert.Contains("phone: registry Software\\OEM\\Nokia\\CallerID\\" + Whitelisted + "\\Name = CallerApp", screen);
                 Assert.Contains("phone: registry Software\\OEM\\Nokia\\CallerID\\" + Whitelisted + "\\CallStates = 3", screen);

@@ -149,6 +149,17 @@ namespace NetworkSetting.Tests
         }
 
         [Fact]
+        public void ASmartDualSimRemovedAfterAVisitElsewhereIsPrompted()
+        {
+            using (PhoneShellRun shell = Start("registry=Software\\OEM\\Nokia\\NetworkPlus;SmartDualSIM;1\nsim2.removedafter=2000"))
+            {
+                shell.Send("tap operator info");
+                Assert.DoesNotContain("popup:", shell.Send("back"));
+                Assert.Contains("text[TextBlockTitle] \"SIM removed\"", shell.Send("wait 2000"));
+            }
+        }
+
+        [Fact]
         public void CallSettingsOpenTheSingleOrDualSimPage()
         {
             using (PhoneShellRun shell = Start(""))

@@ -369,6 +369,12 @@ namespace NetworkSetting
 
         private void EnableForwarding_Checked(object sender, RoutedEventArgs e)
         {
+            // The handlers below turn the box only while it is disabled, so only a user's turn is
+            // reported.
+            if (!EnableForwarding.IsEnabled)
+            {
+                return;
+            }
             if (!String.IsNullOrWhiteSpace(Name))
             {
                 App.AnalyticsUserLog(String.Format("{0}_ForwardingEnabled", Name));
@@ -382,6 +388,10 @@ namespace NetworkSetting
 
         private void EnableForwarding_Unchecked(object sender, RoutedEventArgs e)
         {
+            if (!EnableForwarding.IsEnabled)
+            {
+                return;
+            }
             if (!String.IsNullOrWhiteSpace(Name))
             {
                 App.AnalyticsUserLog(String.Format("{0}_ForwardingDisabled", Name));
@@ -434,8 +444,7 @@ namespace NetworkSetting
                     App.AnalyticsUserLog(String.Format("{0}_NetworkError", Name));
                 }
                 EnableForwarding.IsEnabled = false;
-                // A network error unchecks the box. This raises the Unchecked event, so
-                // SettingChanged fires with an empty value.
+                // A network error unchecks the disabled box, which sends nothing.
                 EnableForwarding.IsChecked = false;
                 StatusInfoText.Text = NetworkSetting.Resources.AppResources.NwwpNetworkNetworkErrorText;
                 StatusInfoText.Visibility = Visibility.Visible;
@@ -459,8 +468,7 @@ namespace NetworkSetting
                     App.AnalyticsUserLog(String.Format("{0}_UpdatedSuccessfully", Name));
                 }
                 EnableForwarding.IsEnabled = false;
-                // Setting IsChecked here raises Checked or Unchecked, which calls SettingChanged
-                // again.
+                // The box is disabled, so turning it here sends nothing back.
                 EnableForwarding.IsChecked = !String.IsNullOrWhiteSpace(e.Value);
                 IsolatedStorageSettings settings = IsolatedStorageSettings.ApplicationSettings;
                 // Makes sure the key exists, so the settings[Name] read below never fails on first
@@ -504,8 +512,8 @@ namespace NetworkSetting
         }
 
         /// <summary>
-        /// Minimizing unchecks the box, which raises Unchecked and sends an empty value. Restoring
-        /// shows the checking text and waits for the status handlers to refresh the view.
+        /// Minimizing unchecks the disabled box, which sends nothing. Restoring shows the checking
+        /// text and waits for the status handlers to refresh the view.
         /// </summary>
         public void Minimize(bool state)
         {

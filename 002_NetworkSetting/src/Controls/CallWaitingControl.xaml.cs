@@ -23,9 +23,9 @@ namespace NetworkSetting
             InitializeComponent();
             this.Setting = SettingKind.CallWaiting;
             // Checked sends "1" and Unchecked sends "0", the same encoding SuccessHandler expects
-            // back.
-            this.CallWaitingSwitch.Checked += new EventHandler<RoutedEventArgs>((o, e) => { if (SettingChanged != null) { SettingChanged(this, new SettingEventArgs(Setting, "1")); } });
-            this.CallWaitingSwitch.Unchecked += new EventHandler<RoutedEventArgs>((o, e) => { if (SettingChanged != null) { SettingChanged(this, new SettingEventArgs(Setting, "0")); } });
+            // back. A disabled switch is turned only by the handlers below and sends nothing.
+            this.CallWaitingSwitch.Checked += new EventHandler<RoutedEventArgs>((o, e) => { if (SettingChanged != null && CallWaitingSwitch.IsEnabled) { SettingChanged(this, new SettingEventArgs(Setting, "1")); } });
+            this.CallWaitingSwitch.Unchecked += new EventHandler<RoutedEventArgs>((o, e) => { if (SettingChanged != null && CallWaitingSwitch.IsEnabled) { SettingChanged(this, new SettingEventArgs(Setting, "0")); } });
         }
 
         public void CheckingHandler(object sender, SettingEventArgs e)
@@ -79,9 +79,8 @@ namespace NetworkSetting
                 {
                     CallWaitingSwitch.IsEnabled = false;
                     CallWaitingStatus.Text = AppResources.NwwpNetworkNetworkErrorText;
-                    // Setting IsChecked raises Checked or Unchecked, which sends SettingChanged
-                    // back to the manager; the value should match what the network reported so it
-                    // does not start a new save.
+                    // The state is unknown: the switch is shown off, and being disabled it sends
+                    // no save of off to the manager.
                     CallWaitingSwitch.IsChecked = false;
                     IsCallWaiting = null;
                 }

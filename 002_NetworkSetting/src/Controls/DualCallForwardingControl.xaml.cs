@@ -363,6 +363,10 @@ namespace NetworkSetting
 
         private void EnableForwarding_Checked(object sender, RoutedEventArgs e)
         {
+            // The handlers below turn the box only while it is disabled, so only a user's turn is
+            // reported.
+            if (!EnableForwarding.IsEnabled)
+                return;
             if (!String.IsNullOrWhiteSpace(Name))
                 App.AnalyticsUserLog(String.Format("{0}_ForwardingEnabled", Name));
             // Sends whatever number item 0 holds. If item 0 is the empty option, the number sent
@@ -373,6 +377,8 @@ namespace NetworkSetting
 
         private void EnableForwarding_Unchecked(object sender, RoutedEventArgs e)
         {
+            if (!EnableForwarding.IsEnabled)
+                return;
             if (!String.IsNullOrWhiteSpace(Name))
                 App.AnalyticsUserLog(String.Format("{0}_ForwardingDisabled", Name));
             // An empty value means "switch forwarding off".

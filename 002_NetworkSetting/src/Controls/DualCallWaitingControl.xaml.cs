@@ -11,7 +11,8 @@ namespace NetworkSetting
     {
         /// <summary>
         /// Raised when the user flips the switch, with value "1" for on and "0" for off. It is also
-        /// raised when code sets IsChecked, so a status update can trigger it again.
+        /// raised when code sets IsChecked on an enabled switch, so a status update can trigger it
+        /// again.
         /// </summary>
         public event DualSettingEventHandler SettingChanged;
 
@@ -31,15 +32,15 @@ namespace NetworkSetting
             InitializeComponent();
             Setting = DualSettingKind.CallWaitingSIM1;
             // Checked and Unchecked also fire when SuccessHandler sets IsChecked, so listeners can
-            // get an echo of the value they just applied.
+            // get an echo of the value they just applied. A disabled switch sends nothing.
             CallWaitingSwitch.Checked += (o, e) =>
             {
-                if (SettingChanged != null) SettingChanged(this, new DualSettingEventArgs(Setting, "1"));
+                if (SettingChanged != null && CallWaitingSwitch.IsEnabled) SettingChanged(this, new DualSettingEventArgs(Setting, "1"));
             };
 
             CallWaitingSwitch.Unchecked += (o, e) =>
             {
-                if (SettingChanged != null) SettingChanged(this, new DualSettingEventArgs(Setting, "0"));
+                if (SettingChanged != null && CallWaitingSwitch.IsEnabled) SettingChanged(this, new DualSettingEventArgs(Setting, "0"));
             };
         }
 
@@ -90,8 +91,8 @@ namespace NetworkSetting
             {
                 CallWaitingStatus.Foreground = Application.Current.Resources["PhoneForegroundBrush"] as SolidColorBrush;
             }
-            // A null value counts as an error. The switch is shown off but disabled, and
-            // IsCallWaiting goes back to unknown.
+            // A null value counts as an error. The switch is shown off but disabled, so no save
+            // of off is sent, and IsCallWaiting goes back to unknown.
             if (e.DualSettingValue == null)
             {
                 CallWaitingSwitch.IsEnabled = false;

@@ -163,13 +163,14 @@ namespace NetworkSetting
         }
 
         /// <summary>
-        /// Runs on Loaded, which can fire more than once. The SettingChanged subscriptions in the
-        /// Initialize*Control methods have no matching removal, so each repeat adds another
-        /// UpdateSetting call per change.
+        /// Runs on the first Loaded only. Loaded fires again each time the page is returned to, and
+        /// the SettingChanged subscriptions in the Initialize*Control methods have no matching
+        /// removal, so a repeat would add another UpdateSetting call per change.
         /// </summary>
         void InitilizeAllControls(object sender, RoutedEventArgs e)
         {
             App.Log("InitilizeAllControls");
+            this.Loaded -= new RoutedEventHandler(this.InitilizeAllControls);
 
             // Initialize the CallWaiting 
             this.InitializeCallWaitingControl();
@@ -582,7 +583,9 @@ namespace NetworkSetting
 
             ApplicationBarIconButton PinToStart = (ApplicationBarIconButton)this.ApplicationBar.Buttons[0];
 
-            if (PinToStart != null)
+            // While the keypad is open, Buttons[0] is its OK button, which the done handler leaves
+            // as it is.
+            if (PinToStart != null && !isKeyPadOpen)
             {
                 PinToStart.IsEnabled = false;
             }
@@ -2052,14 +2055,14 @@ namespace NetworkSetting
                         case NetworkSettingConstants.INDEX_SD_SIM1_TO_SIM2:
                             if (!ApplicationSettings.Contains("SmartDualSettingSucceeded") || !(bool)ApplicationSettings["SmartDualSettingSucceeded"])
                             {
-                                settingList = new List<DualSettingKind>() { DualSettingKind.ForwardAllCallsSIM2 };
+                                settingList = new List<DualSettingKind>() { DualSettingKind.ForwardAllCallsSIM1 };
                             }
                             break;
 
                         case NetworkSettingConstants.INDEX_SD_SIM2_TO_SIM1:
                             if (!ApplicationSettings.Contains("SmartDualSettingSucceeded") || !(bool)ApplicationSettings["SmartDualSettingSucceeded"])
                             {
-                                settingList = new List<DualSettingKind>() { DualSettingKind.ForwardAllCallsSIM1 };
+                                settingList = new List<DualSettingKind>() { DualSettingKind.ForwardAllCallsSIM2 };
                             }
                             break;
                     }

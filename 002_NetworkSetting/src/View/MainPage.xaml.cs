@@ -78,9 +78,6 @@ namespace NetworkSetting
 
             ProgressBarText = AppResources.NwwpNetworkSearchingProgressFirstText;
 
-            // Handle SIM Changed/Removed Dialog
-            App.gViewModel.PromptUserForSIMChanges += PromptUserForSIMChangesHandler;
-            App.gViewModel.PromptUserForSIMRemoval += PromptUserForSIMRemovalHandler;
             // Removing before adding leaves exactly one subscription, so one OK press navigates
             // only once.
             SIMChangedPrompt.SmartDualDialogOk -= SIMChangedHandler;
@@ -127,9 +124,11 @@ namespace NetworkSetting
         {
             base.OnNavigatedTo(e);
 
-            // Subscribed on every visit. OnNavigatingFrom removes it, so repeat visits do not
-            // stack handlers.
+            // Subscribed on every visit. OnNavigatingFrom removes them, so repeat visits do not
+            // stack handlers, and only the page shown prompts for SIM changes and removals.
             App.gViewModel.MainPageData.StopProgressBar += StopProgressBar;
+            App.gViewModel.PromptUserForSIMChanges += PromptUserForSIMChangesHandler;
+            App.gViewModel.PromptUserForSIMRemoval += PromptUserForSIMRemovalHandler;
 
             // Only on back navigation: the call settings pages may have changed the SIM data, so
             // friendly names are reloaded.
@@ -166,7 +165,7 @@ namespace NetworkSetting
                 NavigationContext.QueryString["purgeBackStack"] == "true")
             {
                 App.Log("MainPage/OnNavigatedTo: PurgeBackStack");
-                for (int i = 0; i < NavigationService.BackStack.Count(); i++)
+                while (NavigationService.BackStack.Any())
                 {
                     NavigationService.RemoveBackEntry();
                 }
@@ -197,7 +196,7 @@ namespace NetworkSetting
                 NavigationContext.QueryString["id"] == "RedirectedFromCallSetting")
             {
                 App.gViewModel.RefreshCallSettingsPanel();
-                for (int i = 0; i < NavigationService.BackStack.Count(); i++)
+                while (NavigationService.BackStack.Any())
                 {
                     NavigationService.RemoveBackEntry();
                 }
@@ -216,9 +215,9 @@ namespace NetworkSetting
             ReportForce3GChange();
             ReportSmsEncodingChange();
 
-            // Pairs with the subscription in OnNavigatedTo. The SIM removal handler is detached
-            // here as well, but it is attached only in the constructor.
+            // Pairs with the subscriptions in OnNavigatedTo.
             App.gViewModel.MainPageData.StopProgressBar -= StopProgressBar;
+            App.gViewModel.PromptUserForSIMChanges -= PromptUserForSIMChangesHandler;
             App.gViewModel.PromptUserForSIMRemoval -= PromptUserForSIMRemovalHandler;
             base.OnNavigatingFrom(e);
         }

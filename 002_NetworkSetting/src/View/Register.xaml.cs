@@ -23,10 +23,11 @@ namespace NetworkSetting.View
         private MessageBoxPrompt NotWhiteListedNote;
         private RebootPrompt RebootPromptInstance;
         /// <summary>
-        /// Starts true so that leaving the page while the restart prompt is up still sends the
-        /// reminder toast. It is cleared once a restart begins or the toast has already been sent.
+        /// Set when the restart prompt is shown, so that leaving the page while it is up still
+        /// sends the reminder toast. It is cleared once a restart begins or the toast has already
+        /// been sent.
         /// </summary>
-        private bool rebooting = true;
+        private bool rebooting = false;
 
         public Register()
         {
@@ -43,13 +44,13 @@ namespace NetworkSetting.View
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
-            // These two are added without a matching removal first, unlike the others below. Each
-            // navigation to this page adds one more handler call.
-            ConfirmOperationDialog.RegistrationDialogDeclined += DeclineHandler;
-            ConfirmOperationDialog.RegistrationDialogAccepted += StartRegistration;
-
             // Removing before adding keeps a single subscription when OnNavigatedTo runs more than
             // once on the same page instance.
+            ConfirmOperationDialog.RegistrationDialogDeclined -= DeclineHandler;
+            ConfirmOperationDialog.RegistrationDialogDeclined += DeclineHandler;
+            ConfirmOperationDialog.RegistrationDialogAccepted -= StartRegistration;
+            ConfirmOperationDialog.RegistrationDialogAccepted += StartRegistration;
+
             NotWhiteListedNote.SmartDualDialogOk -= ConfirmationHandler;
             NotWhiteListedNote.SmartDualDialogOk += ConfirmationHandler;
 
@@ -108,8 +109,8 @@ namespace NetworkSetting.View
 
         protected override void OnNavigatingFrom(NavigatingCancelEventArgs e)
         {
-            // Any navigation away while rebooting is still true counts as a declined restart, and
-            // the reminder toast fires.
+            // Any navigation away while the restart prompt is pending counts as a declined
+            // restart, and the reminder toast fires.
             if (rebooting)
             {
                 //Only in the case where the user selects the back button
@@ -202,6 +203,7 @@ namespace NetworkSetting.View
             // placeholder must be a valid format item.
             String strText = String.Format(AppResources.NwwpNetworkServiceUpdateDialogText, viewModel.AppName);
 
+            rebooting = true;
             RebootPromptInstance.Show(
                 this,
                 AppResources.NwwpNetworkRestartDialogTitleText,
