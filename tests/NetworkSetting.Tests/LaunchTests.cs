@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using PhoneApps.Tests;
 using Xunit;
@@ -112,29 +111,19 @@ namespace NetworkSetting.Tests
         [Fact]
         public void GoingToTheBackgroundAndBackLeavesAndReturnsToThePageAndClosingShutsTheCellularLayer()
         {
-            string record = Path.GetTempFileName();
-            try
+            using (PhoneShellRun shell = Start("", wait: 300))
             {
-                File.WriteAllText(Device, Sample);
-                using (PhoneShellRun shell = new PhoneShellRun("NetworkSetting", new Dictionary<string, string> { { "PHONE_DEVICE_FILE", Device }, { "ANALYTICS_RECORD", record } }))
-                {
-                    shell.Send("wait 300");
-                    shell.Send("toggle Force3GSwitch");
-                    shell.Send("tap ok");
-                    shell.Send("deactivate");
-                    shell.Send("activate");
-                    string screen = shell.Send("quit");
-                    Assert.Contains("phone: cellcore shut down", screen);
-                    Assert.Contains("phone: femtocell search client closed", screen);
-                }
-                Assert.Equal(new[] { "instance network+ 2.0", "consent ConsentResponseYes", "start AppScreen", "domain MainPage: Initialized",
-                    "user MainPage: Force3G_Enabled", "deactivate AppScreen", "instance network+ 2.0", "consent ConsentResponseYes", "activate AppScreen",
-                    "domain MainPage: Initialized", "stop AppScreen" }, File.ReadAllLines(record));
+                shell.Send("toggle Force3GSwitch");
+                shell.Send("tap ok");
+                shell.Send("deactivate");
+                shell.Send("activate");
+                string screen = shell.Send("quit");
+                Assert.Contains("phone: cellcore shut down", screen);
+                Assert.Contains("phone: femtocell search client closed", screen);
             }
-            finally
-            {
-                File.Delete(record);
-            }
+            Assert.Equal(new[] { "instance network+ 2.0", "consent ConsentResponseYes", "start AppScreen", "domain MainPage: Initialized",
+                "user MainPage: Force3G_Enabled", "deactivate AppScreen", "instance network+ 2.0", "consent ConsentResponseYes", "activate AppScreen",
+                "domain MainPage: Initialized", "stop AppScreen" }, File.ReadAllLines(Record));
         }
     }
 }
