@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -105,12 +104,12 @@ namespace CareBattery
                 {
                     // Negation is done after widening to int, so Int16.MinValue (-32768) still
                     // yields 32768 rather than overflowing.
-                    current = (int)(-bqdata.AvgCurr);
+                    current = -bqdata.AvgCurr;
                     charging = false;
                 }
                 else
                 {
-                    current = (int)bqdata.AvgCurr;
+                    current = bqdata.AvgCurr;
                     charging = true;
                 }
 
@@ -156,8 +155,7 @@ namespace CareBattery
                     uri = new Uri("/CareBattery;component/qgn_charging_large5.png", UriKind.Relative);
                 }
 
-                ImageSource newSource = new BitmapImage(uri);
-                ChargeImg.Source = newSource;
+                ChargeImg.Source = new BitmapImage(uri);
             }
             catch (System.Exception ex)
             {
