@@ -710,33 +710,33 @@ namespace NetworkSetting
             }
         }
 
-        private bool _smartDualDialogSingleButton;
+        private bool _smartDualDialogOkAndRetryButtons;
 
-        public bool SmartDualDialogSingleButton
+        public bool SmartDualDialogOkAndRetryButtons
         {
-            get { return _smartDualDialogSingleButton; }
+            get { return _smartDualDialogOkAndRetryButtons; }
             set 
             {
-                if (value != _smartDualDialogSingleButton)
+                if (value != _smartDualDialogOkAndRetryButtons)
                 {
-                    _smartDualDialogSingleButton = value;
-                    NotifyPropertyChanged("SmartDualDialogSingleButton");
+                    _smartDualDialogOkAndRetryButtons = value;
+                    NotifyPropertyChanged("SmartDualDialogOkAndRetryButtons");
                 }
             }
         }
 
 
-        private bool _smartDualDialogDualButton;
+        private bool _smartDualDialogOkButtonOnly;
 
-        public bool SmartDualDialogDualButton
+        public bool SmartDualDialogOkButtonOnly
         {
-            get { return _smartDualDialogDualButton; }
+            get { return _smartDualDialogOkButtonOnly; }
             set 
             {
-                if (value != _smartDualDialogDualButton)
+                if (value != _smartDualDialogOkButtonOnly)
                 {
-                    _smartDualDialogDualButton = value;
-                    NotifyPropertyChanged("SmartDualDialogDualButton");
+                    _smartDualDialogOkButtonOnly = value;
+                    NotifyPropertyChanged("SmartDualDialogOkButtonOnly");
                 }
             }
         }

@@ -109,7 +109,7 @@ namespace NetworkSetting
         public event EventHandler PromptUserForSIMChanges;
         public event EventHandler PromptUserForSIMRemoval;
 
-        private void date_data_changed(int val1, int val2)
+        private void OnUiccSlotStateChanged(int slotNumber, int slotState)
         {
             App.Log("OnUiccSlotStateChanged");
             // Native callbacks can arrive off the UI thread, so bound data is touched only inside
@@ -118,11 +118,11 @@ namespace NetworkSetting
             {
                 if (null != this.uiccSlotChanged)
                 {
-                    this.uiccSlotChanged(val1, val2);
+                    this.uiccSlotChanged(slotNumber, slotState);
                 }
-                if (val1 == 1)
+                if (slotNumber == 1)
                 {
-                    if (val2 == (int)UiccSlotState.Inactive)
+                    if (slotState == (int)UiccSlotState.Inactive)
                     {
                         CallSettingsPageData.Uicc1Inserted = false;
                         CallSettingsPageData.Uicc1SubString = AppResources.NwwpNetworkSIMCardNotInsertTextText;
@@ -139,7 +139,7 @@ namespace NetworkSetting
                     CallSettingsPageData.UiccSlot2Exists = true;
                     MainPageData.IsUiccSlot2Exist = true;
                     App.gViewModel.RefreshSmartDualSIMPanel();
-                    if (val2 == (int)UiccSlotState.Inactive)
+                    if (slotState == (int)UiccSlotState.Inactive)
                     {
                         CallSettingsPageData.Uicc2Inserted = false;
                         CallSettingsPageData.Uicc2SubString = AppResources.NwwpNetworkSIMCardNotInsertTextText;
@@ -196,7 +196,7 @@ namespace NetworkSetting
             App.Log("InitUiccData");
             this._CallSettingsPageData = new CCallSettingsPageData();
             // Handlers are attached before initialization starts, so no early callback is missed.
-            App.uiccInfoPrt.OnUiccSlotStateChanged += this.date_data_changed;
+            App.uiccInfoPrt.OnUiccSlotStateChanged += this.OnUiccSlotStateChanged;
             App.uiccInfoPrt.OnUiccInitializationDone += this.OnUiccInitializationDone;
             App.uiccInfoPrt.OnUiccInfoFailed += this.OnUiccInfoFailedCallBack;
             App.uiccInfoPrt.OnUiccDataFailed += OnUiccDataFailedCallBack;

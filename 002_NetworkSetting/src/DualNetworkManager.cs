@@ -110,15 +110,15 @@ namespace NetworkSetting
             IsRefreshing = true;
 
             string result = null;
-            int criticalNetworkSettingsFailainReinitOemCan = 0;
+            int reinitializationResult = 0;
             // When the modem link is flagged for reinitialization it is reinitialized first. Any
             // non-zero return aborts the operation and raises OemCanInitializationFailed.
             if(App.gViewModel.CallSettingsPageData.OemCanNeedsReinitialization == true)
             {
-                criticalNetworkSettingsFailainReinitOemCan = await App.uiccInfoPrt.ReInitializeOemCan();
+                reinitializationResult = await App.uiccInfoPrt.ReInitializeOemCan();
             }
 
-            if (criticalNetworkSettingsFailainReinitOemCan == 0)
+            if (reinitializationResult == 0)
             {
                 // first: block DataSIMMode
                 App.gViewModel.CallSettingsPageData.OemCanNeedsReinitialization = false;
@@ -432,12 +432,12 @@ namespace NetworkSetting
                 toTurnOff = true;
             }
             emit(SmartDualStarted);
-            int criticalNetworkSettingsFailainReinitOemCan = 0;
+            int reinitializationResult = 0;
             if (App.gViewModel.CallSettingsPageData.OemCanNeedsReinitialization == true)
             {
-                criticalNetworkSettingsFailainReinitOemCan = await App.uiccInfoPrt.ReInitializeOemCan();
+                reinitializationResult = await App.uiccInfoPrt.ReInitializeOemCan();
             }
-            if (criticalNetworkSettingsFailainReinitOemCan == 0)
+            if (reinitializationResult == 0)
             {
 
                 App.gViewModel.CallSettingsPageData.DataSIMMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
@@ -920,12 +920,12 @@ namespace NetworkSetting
                 IsSaving = true;
 
                 bool checkFinalStatus = true;
-                int criticalNetworkSettingsFailainReinitOemCan = 0;
+                int reinitializationResult = 0;
                 if (App.gViewModel.CallSettingsPageData.OemCanNeedsReinitialization == true)
                 {
-                    criticalNetworkSettingsFailainReinitOemCan = await App.uiccInfoPrt.ReInitializeOemCan();
+                    reinitializationResult = await App.uiccInfoPrt.ReInitializeOemCan();
                 }
-                if (criticalNetworkSettingsFailainReinitOemCan == 0)
+                if (reinitializationResult == 0)
                 {
                     // first: block DataSIMMode
                     App.gViewModel.CallSettingsPageData.DataSIMMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();

@@ -7,7 +7,7 @@ namespace NetworkSetting
     class NetworkSettingsUriMapper : UriMapperBase
     {
         private const string register = "lumiacalllookup:register";
-        private const string rebootUri = "/View/MainPage.xaml";
+        private const string mainPageUri = "/View/MainPage.xaml";
 
         public override Uri MapUri(Uri uri)
         {
@@ -23,7 +23,7 @@ namespace NetworkSetting
 
             else if (decodedUri.Contains("nokianetworksettings://") == true)
             {
-                return new Uri(rebootUri, UriKind.Relative);
+                return new Uri(mainPageUri, UriKind.Relative);
             }
 
             // If uri didn't have "nokianetworksettings" catch  lumiacalllookup:/ 
@@ -38,7 +38,7 @@ namespace NetworkSetting
             }
             else if (decodedUri.Contains("reboot") == true)
             {
-                int first = decodedUri.IndexOf(rebootUri) + rebootUri.Length;
+                int first = decodedUri.IndexOf(mainPageUri) + mainPageUri.Length;
                 string resultString = decodedUri.Substring(first);
                 decodedUri = HttpUtility.UrlEncode(resultString);
                 return new Uri("/View/Register.xaml" + resultString, UriKind.Relative);

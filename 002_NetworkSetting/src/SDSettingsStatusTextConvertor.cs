@@ -11,32 +11,32 @@ namespace NetworkSetting
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            String ItemTypeToReturn = "";
+            String statusText = "";
             switch ((SmartDualCallSettingState)value)
             {
                 case SmartDualCallSettingState.SettingOn:
-                    ItemTypeToReturn = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoOnText;
+                    statusText = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoOnText;
                     break;
                 case SmartDualCallSettingState.SettingOff:
-                    ItemTypeToReturn = NetworkSetting.Resources.AppResources.NwwpNetworkCallsCallWaitingOptionOffText;
+                    statusText = NetworkSetting.Resources.AppResources.NwwpNetworkCallsCallWaitingOptionOffText;
                     break;
                 case SmartDualCallSettingState.SettingFailed:
-                    ItemTypeToReturn = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoNotSetText;
+                    statusText = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoNotSetText;
                     break;
                 case SmartDualCallSettingState.SettingUnspecified:
-                    ItemTypeToReturn = "";
+                    statusText = "";
                     break;
                 case SmartDualCallSettingState.SettingOnNotVerified:
-                    ItemTypeToReturn = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoNotVerifiedText;
+                    statusText = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoNotVerifiedText;
                     break;
                 case SmartDualCallSettingState.SettingOffNotVerified:
-                    ItemTypeToReturn = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoFailedVerifiedText;
+                    statusText = NetworkSetting.Resources.AppResources.NwwpNetworkDualSIMInfoFailedVerifiedText;
                     break;
                 default:
                     break;
             }
 
-            return ItemTypeToReturn;
+            return statusText;
         }
 
         /// <summary>

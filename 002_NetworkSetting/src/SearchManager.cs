@@ -150,12 +150,12 @@ namespace NetworkSetting
 		// if camping is ongoing, we should present search page and emit SearchingState signal
 		public bool RefreshFemtoCellMainView ()
 		{
-			bool navigateFromMainToNotificationPage = true;
+			bool searchEnabled = true;
 			if (App.RPCSearch != null && App.RPCSearch.isValidRPCHandle()) {  
 
 				SearchResultParam = App.RPCSearch.GetSearchStatus ();
-				// Only a search already running keeps the search view; in any other state this
-				// returns true and the page navigates on.
+				// Only a search already running keeps the search button off; in any other state
+				// this returns true and the button is enabled.
 				if (SearchResultParam.m_SearchState == (byte)EntSearchState.ENT_STATE_SEARCH) {
 					emit (SearchConnectingState);
 					// Timers start again only when a timer has been made before and no manual
@@ -166,10 +166,10 @@ namespace NetworkSetting
 						StateCheckTimer = StartNewTimeout (); 
 						SearchTextChangeTimer = StartSearchingTextChangeTimeout ();
 					}
-					navigateFromMainToNotificationPage = false;
+					searchEnabled = false;
 				}
 			}
-			return navigateFromMainToNotificationPage;
+			return searchEnabled;
 		}
 
 		private DispatcherTimer StartNewTimeout ()

@@ -599,16 +599,16 @@ namespace NetworkSetting
 
             // Any tile whose navigation link contains "SmartDualSIMSettings" counts as this app's
             // tile.
-            ShellTile SMSTILEtoFind = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("SmartDualSIMSettings".ToString()));
+            ShellTile pinnedTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("SmartDualSIMSettings".ToString()));
 
             // If the tile already exists,
-            if (SMSTILEtoFind != null)
+            if (pinnedTile != null)
             {
-                if (SMSTILEtoFind.NavigationUri.ToString().Contains("SmartDualSIMSettings"))
+                if (pinnedTile.NavigationUri.ToString().Contains("SmartDualSIMSettings"))
                 {
                     // An existing tile is deleted and created again, so its data is replaced with
                     // the current back content.
-                    SMSTILEtoFind.Delete();
+                    pinnedTile.Delete();
                     ShellTile.Create(new Uri("/View/DualCallSettingsPage.xaml?id=SmartDualSIMSettings", UriKind.Relative), TileData, false);
                 }
             }

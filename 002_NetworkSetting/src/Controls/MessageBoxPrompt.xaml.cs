@@ -20,7 +20,7 @@ namespace NetworkSetting
         /// Fires after the popup has closed, both on an OK tap and on a back-key dismissal, so the
         /// caller treats the two the same way.
         /// </summary>
-        public event EventHandler SmartDualDialogOk;
+        public event EventHandler MessageBoxPromptOk;
         /// <summary>
         /// The Popup in which the control resides
         /// </summary>
@@ -108,8 +108,8 @@ namespace NetworkSetting
             this.HidePopup();
             // The handler runs after HidePopup, so the page has already been re-enabled when
             // subscribers react.
-            if (this.SmartDualDialogOk != null)
-                this.SmartDualDialogOk(this, new EventArgs());
+            if (this.MessageBoxPromptOk != null)
+                this.MessageBoxPromptOk(this, new EventArgs());
 
         }
 
@@ -127,8 +127,8 @@ namespace NetworkSetting
                 // Cancelling keeps the page from navigating back. It is set after hiding, which is
                 // fine because the flag is read only after this handler returns.
                 e.Cancel = true;
-                if (this.SmartDualDialogOk != null)
-                    this.SmartDualDialogOk(this, new EventArgs());
+                if (this.MessageBoxPromptOk != null)
+                    this.MessageBoxPromptOk(this, new EventArgs());
             }
         }
 

@@ -430,8 +430,8 @@ namespace NetworkSetting
             SmartDualMessageBoxWithRetry.SmartDualDialogOk -= new EventHandler(SmartDualOkHandler);
             SmartDualMessageBoxWithRetry.SmartDualDialogOk += new EventHandler(SmartDualOkHandler);
 
-            SIMChangedPrompt.SmartDualDialogOk -= new EventHandler(SIMChangedHandler);
-            SIMChangedPrompt.SmartDualDialogOk += new EventHandler(SIMChangedHandler);
+            SIMChangedPrompt.MessageBoxPromptOk -= new EventHandler(SIMChangedHandler);
+            SIMChangedPrompt.MessageBoxPromptOk += new EventHandler(SIMChangedHandler);
 
         }
 
@@ -696,8 +696,8 @@ namespace NetworkSetting
                 {
                     String title = AppResources.NwwpNetworkDualSIMInfoDialogTitleText;
 
-                    App.gViewModel.CallSettingsPageData.SmartDualDialogSingleButton = true;
-                    App.gViewModel.CallSettingsPageData.SmartDualDialogDualButton = false;
+                    App.gViewModel.CallSettingsPageData.SmartDualDialogOkAndRetryButtons = true;
+                    App.gViewModel.CallSettingsPageData.SmartDualDialogOkButtonOnly = false;
 
                     App.Log("Show dialog with ok and retry buttons");
                     SmartDualMessageBoxWithRetry.Show(this, title);
@@ -707,8 +707,8 @@ namespace NetworkSetting
                 {
                     String title = AppResources.NwwpNetworkDualSIMInfoDialogTitleText;
 
-                    App.gViewModel.CallSettingsPageData.SmartDualDialogSingleButton = false;
-                    App.gViewModel.CallSettingsPageData.SmartDualDialogDualButton = true;
+                    App.gViewModel.CallSettingsPageData.SmartDualDialogOkAndRetryButtons = false;
+                    App.gViewModel.CallSettingsPageData.SmartDualDialogOkButtonOnly = true;
 
                     App.Log("Show dialog with only ok button");
                     SmartDualMessageBoxWithRetry.Show(this, title);

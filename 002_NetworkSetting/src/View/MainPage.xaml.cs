@@ -80,8 +80,8 @@ namespace NetworkSetting
 
             // Removing before adding leaves exactly one subscription, so one OK press navigates
             // only once.
-            SIMChangedPrompt.SmartDualDialogOk -= SIMChangedHandler;
-            SIMChangedPrompt.SmartDualDialogOk += SIMChangedHandler;
+            SIMChangedPrompt.MessageBoxPromptOk -= SIMChangedHandler;
+            SIMChangedPrompt.MessageBoxPromptOk += SIMChangedHandler;
         }
 
         ////------------------------------------------

@@ -51,8 +51,8 @@ namespace NetworkSetting.View
             ConfirmOperationDialog.RegistrationDialogAccepted -= StartRegistration;
             ConfirmOperationDialog.RegistrationDialogAccepted += StartRegistration;
 
-            NotWhiteListedNote.SmartDualDialogOk -= ConfirmationHandler;
-            NotWhiteListedNote.SmartDualDialogOk += ConfirmationHandler;
+            NotWhiteListedNote.MessageBoxPromptOk -= ConfirmationHandler;
+            NotWhiteListedNote.MessageBoxPromptOk += ConfirmationHandler;
 
             RebootPromptInstance.RebootAccepted -= RebootAcceptedHandler;
             RebootPromptInstance.RebootAccepted += RebootAcceptedHandler;
@@ -173,7 +173,7 @@ namespace NetworkSetting.View
         {
             // Stays true unless a restart prompt was shown, in which case the app must stay alive
             // for the user's answer.
-            bool first = true;
+            bool terminate = true;
 
             // If the update threw, the app ends without offering a restart, even when
             // serviceUpdated is set.
@@ -185,13 +185,13 @@ namespace NetworkSetting.View
             {
                 if (App.serviceUpdated)
                 {
-                    first = false;
+                    terminate = false;
 
                     Reboot();
                 }
             }
 
-            if (first == true)
+            if (terminate == true)
             {
                 Application.Current.Terminate();
             }
