@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Resources;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
@@ -142,7 +141,7 @@ namespace NetworkSetting
             AddInitialCallerIDWhiteList();
 
             // Set URI Mapper
-            ((Frame)RootFrame).UriMapper = new NetworkSettingsUriMapper();
+            RootFrame.UriMapper = new NetworkSettingsUriMapper();
 
         }
 
@@ -402,9 +401,9 @@ namespace NetworkSetting
             // allows the splash screen to remain active until the application is ready to 
             // render.
              RootFrame = new TransitionFrame();
-            ((Frame)RootFrame).Navigated += CompleteInitializePhoneApplication;
+            RootFrame.Navigated += CompleteInitializePhoneApplication;
 
-            ((Frame)RootFrame).NavigationFailed += RootFrame_NavigationFailed;
+            RootFrame.NavigationFailed += RootFrame_NavigationFailed;
             
             // Ensure we don't initialize again
             phoneApplicationInitialized = true;
@@ -421,7 +420,7 @@ namespace NetworkSetting
                 RootVisual = RootFrame;
 
             // Remove this handler since it is no longer needed
-            ((Frame)RootFrame).Navigated -= CompleteInitializePhoneApplication;
+            RootFrame.Navigated -= CompleteInitializePhoneApplication;
         }
 
         public static void UpdateService()

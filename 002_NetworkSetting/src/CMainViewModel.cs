@@ -218,8 +218,7 @@ namespace NetworkSetting
 
                 int Result = await networkplusutilPrt.InitializeAsync();
 
-                Int32 res = Result;
-                App.Log(string.Format("MainViewModel: InitializeAsync, res:{0}", res));
+                App.Log(string.Format("MainViewModel: InitializeAsync, res:{0}", Result));
             }
         }
 
@@ -230,8 +229,7 @@ namespace NetworkSetting
             {
                 IList<OperatorUiccData> UiccInfo = await App.uiccInfoPrt.GetUiccData();
 
-                ICollection<OperatorUiccData> info = UiccInfo;
-                foreach (var data in info)
+                foreach (var data in UiccInfo)
                 {
                     if (1 == data.UiccSlotNumber)
                     {
@@ -296,8 +294,7 @@ namespace NetworkSetting
             {
                 IList<OperatorUiccInfo> UiccInfo = await App.uiccInfoPrt.GetUiccInfoAsync();
  
-                ICollection<OperatorUiccInfo> info = UiccInfo;
-                foreach (var data in info)
+                foreach (var data in UiccInfo)
                 {
                     if (1 == data.UiccSlotNumber)
                     {
@@ -309,8 +306,7 @@ namespace NetworkSetting
                             CallSettingsPageData.IMSI1 = data.IMSI;
                             CallSettingsPageData.ICCID1 = data.ICCID;
                             CallSettingsPageData.MCC1 = data.MCC;
-                            String mnc = this.AddMNCMissingZeros(data.MNC, data.IMSI);
-                            CallSettingsPageData.MNC1 = mnc;
+                            CallSettingsPageData.MNC1 = this.AddMNCMissingZeros(data.MNC, data.IMSI);
                             CallSettingsPageData.SPN1 = data.SPN;
                             CallSettingsPageData.PNN1 = data.PNN;
                             CallSettingsPageData.GID1_1 = data.GID1;
@@ -349,8 +345,7 @@ namespace NetworkSetting
                             CallSettingsPageData.IMSI2 = data.IMSI;
                             CallSettingsPageData.ICCID2 = data.ICCID;
                             CallSettingsPageData.MCC2 = data.MCC;
-                            String mnc = this.AddMNCMissingZeros(data.MNC, data.IMSI);
-                            CallSettingsPageData.MNC2 = mnc;
+                            CallSettingsPageData.MNC2 = this.AddMNCMissingZeros(data.MNC, data.IMSI);
                             CallSettingsPageData.SPN2 = data.SPN;
                             CallSettingsPageData.PNN2 = data.PNN;
                             CallSettingsPageData.GID1_2 = data.GID1;
@@ -378,8 +373,7 @@ namespace NetworkSetting
                 }
                 App.Log("GetInfo done");
                 // The connection speed is read once, after both slots are processed.
-                NetMode mode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
-                CallSettingsPageData.DataSIMMode = mode;
+                CallSettingsPageData.DataSIMMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
                 this.SetSubtitle();
                 this.SaveLastSIMICCID(CallSettingsPageData.ICCID1, CallSettingsPageData.ICCID2);
             }
@@ -393,7 +387,7 @@ namespace NetworkSetting
             // starting "24405" with MNC "5" gives "05".
             if (!String.IsNullOrEmpty(MNC) && !String.IsNullOrEmpty(IMSI) && (IMSI.ElementAt(3) == '0') && (MNC.ElementAt(0) != '0'))
             {
-                mnc = String.Format("{0}", "0" + MNC);
+                mnc = "0" + MNC;
             }
 
             return mnc;
@@ -654,7 +648,7 @@ namespace NetworkSetting
                             // The left-to-right mark keeps the number in left-to-right order
                             // inside right-to-left layouts.
                             string strLRM = '\u200E'.ToString();
-                            result.Name = string.Format("{0}", strLRM + result.Number);
+                            result.Name = strLRM + result.Number;
                         }
                         else
                         {

@@ -1192,8 +1192,7 @@ namespace NetworkSetting
 
             App.Log(String.Format("NetworkManager:Starting new timeout of {0:##.#} seconds", TimeOutTime));
             // The timer fires once, TimeOutTime seconds later (15 s), on a thread-pool thread.
-            Windows.System.Threading.ThreadPoolTimer NewTimeout = ThreadPoolTimer.CreateTimer(OnTimeout, TimeSpan.FromSeconds(TimeOutTime));
-            return NewTimeout;
+            return ThreadPoolTimer.CreateTimer(OnTimeout, TimeSpan.FromSeconds(TimeOutTime));
         }
 
         /// <summary>

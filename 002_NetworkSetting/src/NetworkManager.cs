@@ -86,10 +86,7 @@ namespace NetworkSetting
             IsRefreshing = true;
             ResetSettingfinalStates();
             string value = null;
-            CCallSettingsPageData data = App.gViewModel.CallSettingsPageData;
-            NetworkPlusCellularPRT.NetMode netMode;
-            netMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
-            data.DataSIMMode = netMode;
+            App.gViewModel.CallSettingsPageData.DataSIMMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
 
             foreach (SettingKind currentSetting in settings)
             {
@@ -227,10 +224,7 @@ namespace NetworkSetting
             {
                 IsSaving = true;
                 string value = null;
-                CCallSettingsPageData data = App.gViewModel.CallSettingsPageData;
-                NetworkPlusCellularPRT.NetMode netMode;
-                netMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
-                data.DataSIMMode = netMode;
+                App.gViewModel.CallSettingsPageData.DataSIMMode = await App.uiccInfoPrt.GetDataSIMConnectionSpeed();
                 emit(NetworkBusy);
                 emit(Saving, e.Setting, e.Value);
 

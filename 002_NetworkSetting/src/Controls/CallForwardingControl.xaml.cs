@@ -223,10 +223,10 @@ namespace NetworkSetting
             });
             // Show is posted through the dispatcher, so the handler is attached before the chooser
             // can run.
-            this.Dispatcher.BeginInvoke((Action)(() =>
+            this.Dispatcher.BeginInvoke(() =>
             {
                 chooser.Show();
-            }));
+            });
             return tcs.Task;
         }
 
@@ -278,10 +278,10 @@ namespace NetworkSetting
             {
                 // The continuation may run off the UI thread, so the LostFocus handler is removed
                 // through the dispatcher.
-                this.Dispatcher.BeginInvoke((Action)(() =>
+                this.Dispatcher.BeginInvoke(() =>
                 {
                     PhoneNumber.LostFocus -= cancel;
-                }));
+                });
                 if (AppBar != null)
                 {
                     (AppBar.Buttons[0] as Microsoft.Phone.Shell.ApplicationBarIconButton).Click -= accept;
@@ -345,8 +345,8 @@ namespace NetworkSetting
                         if (App.IsRightToLeft()) {
                             // In right-to-left layouts, the U+200E mark is put in front of the
                             // number so its digits and '+' keep left-to-right order.
-                            string lro = (char)0x200e + "";
-                            t.Name = string.Format("{0}", lro + t.Number);
+                            string lrm = (char)0x200e + "";
+                            t.Name = lrm + t.Number;
                         } else {
                             t.Name = t.Number;
                         }
@@ -360,10 +360,10 @@ namespace NetworkSetting
             {
                 contacts.SearchCompleted -= captureResults;
             });
-            this.Dispatcher.BeginInvoke((Action)(() =>
+            this.Dispatcher.BeginInvoke(() =>
             {
                 contacts.SearchAsync(number, FilterKind.PhoneNumber, null);
-            }));
+            });
             return tcs.Task;
         }
 

@@ -337,8 +337,7 @@ namespace NetworkSetting
                             // A left-to-right mark is put in front of the number, so that digits
                             // and '+' keep their order in a right-to-left layout.
                             var prefix = '\u200E';
-                            var str = string.Format("{0}", prefix + option.Number);
-                            option.Name = str.ToString();
+                            option.Name = prefix + option.Number;
                         }
                         else
                         {
@@ -599,7 +598,7 @@ namespace NetworkSetting
 
             // Any tile whose navigation link contains "SmartDualSIMSettings" counts as this app's
             // tile.
-            ShellTile pinnedTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("SmartDualSIMSettings".ToString()));
+            ShellTile pinnedTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("SmartDualSIMSettings"));
 
             // If the tile already exists,
             if (pinnedTile != null)

@@ -69,12 +69,7 @@ namespace NetworkSetting
         {
             // The info text must contain "{0}" where the link goes. Without it, strlist has one
             // element and strlist[1] throws.
-            string output = AppResources.NwwpNetworkUseOnly3GDialogInfoText;
-          
-            String[] strlist = null;
-
-            output = AppResources.NwwpNetworkUseOnly3GDialogInfoText;
-            strlist = Regex.Split(output, @"\{0}");
+            String[] strlist = Regex.Split(AppResources.NwwpNetworkUseOnly3GDialogInfoText, @"\{0}");
        
                  
             this.PreLinkText.Text = strlist[0];

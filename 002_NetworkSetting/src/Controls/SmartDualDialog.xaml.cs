@@ -68,11 +68,9 @@ namespace NetworkSetting
                 // A left-to-right mark keeps a number such as "+123" in order inside a
                 // right-to-left layout.
                 string unicodeLTR = '\u200E'.ToString();
-                string UImySIM1 = string.Format("{0}", unicodeLTR + App.gViewModel.CallSettingsPageData.CFUnreachableNumber1);
-                CFUNnum1.Text = UImySIM1;
+                CFUNnum1.Text = unicodeLTR + App.gViewModel.CallSettingsPageData.CFUnreachableNumber1;
 
-                string UImySIM2 = string.Format("{0}", unicodeLTR + App.gViewModel.CallSettingsPageData.CFUnreachableNumber2);
-                CFUNnum2.Text = UImySIM2;
+                CFUNnum2.Text = unicodeLTR + App.gViewModel.CallSettingsPageData.CFUnreachableNumber2;
             }
 
             this.ShowPrompt();

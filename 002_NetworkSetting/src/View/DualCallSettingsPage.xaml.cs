@@ -1323,7 +1323,7 @@ namespace NetworkSetting
                 SmallBackgroundImage = new Uri("Images/Icons/DualSIM_UI_Small_159.png", UriKind.RelativeOrAbsolute)
             };
 
-            ShellTile pinnedTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("SmartDualSIMSettings".ToString()));
+            ShellTile pinnedTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("SmartDualSIMSettings"));
 
 
             if (pinnedTile != null)
@@ -1333,12 +1333,12 @@ namespace NetworkSetting
                 if (pinnedTile.NavigationUri.ToString().Contains("SmartDualSIMSettings"))
                 {
                     pinnedTile.Delete();
-                    ShellTile.Create(new Uri("/View/DualCallSettingsPage.xaml?id=SmartDualSIMSettings", UriKind.Relative), (ShellTileData)data, false);
+                    ShellTile.Create(new Uri("/View/DualCallSettingsPage.xaml?id=SmartDualSIMSettings", UriKind.Relative), data, false);
                 }
             }
             else
             {
-                ShellTile.Create(new Uri("/View/DualCallSettingsPage.xaml?id=SmartDualSIMSettings", UriKind.Relative), (ShellTileData)data, false);
+                ShellTile.Create(new Uri("/View/DualCallSettingsPage.xaml?id=SmartDualSIMSettings", UriKind.Relative), data, false);
             }
         }
 

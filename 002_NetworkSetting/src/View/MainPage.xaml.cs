@@ -538,7 +538,7 @@ namespace NetworkSetting
             // Tiles are matched by "NetworkSetting" anywhere in the navigation URI. The URI
             // created below contains it through id=NetworkSetting, so it is always found again.
             ShellTile Tile = ShellTile.ActiveTiles.FirstOrDefault(x =>
-                x.NavigationUri.ToString().Contains("NetworkSetting".ToString()));
+                x.NavigationUri.ToString().Contains("NetworkSetting"));
 
             if (Tile != null && Tile.NavigationUri.ToString().Contains("NetworkSetting"))
             {

@@ -32,9 +32,6 @@ namespace NetworkSetting
             // set RightToLeft UI
             LayoutRoot.FlowDirection = App.IsRightToLeft() ? System.Windows.FlowDirection.RightToLeft : System.Windows.FlowDirection.LeftToRight;
 
-            // get the phone light theme
-            var phoneLighttTheme = (Visibility)this.Resources["PhoneLightThemeVisibility"];
-
             DataContext = App.gViewModel;
 
             App.Log("PhoneNumberPage: Initialize Panels and AppBar");
@@ -145,8 +142,7 @@ namespace NetworkSetting
                 {
                     var selectedNumber = await App.gViewModel.SelectContact();
                     // Set the selected number to text box
-                    string str = selectedNumber;
-                    var str2Clean = App.gViewModel.CleanupNumber(ref str);
+                    var str2Clean = App.gViewModel.CleanupNumber(ref selectedNumber);
                     if (!string.IsNullOrWhiteSpace(str2Clean))
                     {
                         // The cleaned number is looked up against contacts. If the match has a
@@ -326,8 +322,7 @@ namespace NetworkSetting
                 {
                     var selectedNumber = await App.gViewModel.SelectContact();
                     // Set the selected number to text box
-                    string str = selectedNumber;
-                    var str2Clean = App.gViewModel.CleanupNumber(ref str);
+                    var str2Clean = App.gViewModel.CleanupNumber(ref selectedNumber);
                     if (!string.IsNullOrWhiteSpace(str2Clean))
                     {
                         // This is the same flow as SIM 1, applied to ICCID2 and

@@ -99,7 +99,6 @@ namespace NetworkSetting
 
         private void InitializeLocalizedStrings()
         {
-            String NWPublishUID = "";
             String[] NWInsertedParts = null;
 
             if (!String.IsNullOrEmpty(App.gViewModel.CallSettingsPageData.Uicc1FriendlyName))
@@ -120,10 +119,9 @@ namespace NetworkSetting
                 }
             }
 
-            NWPublishUID = NetworkSetting.Resources.AppResources.NwwpNetworkOperatorProfileLanguage;
             // Only the text before "{0}" is used here. A resource without "{0}" gives back the
             // whole string as parts[0].
-            NWInsertedParts = Regex.Split(NWPublishUID, "\\{0}");
+            NWInsertedParts = Regex.Split(NetworkSetting.Resources.AppResources.NwwpNetworkOperatorProfileLanguage, "\\{0}");
 
             #region Left To Right / Right to Left for Language Text
             if (App.IsRightToLeft())
@@ -137,15 +135,10 @@ namespace NetworkSetting
             #endregion
 
 
-            // The empty-string starting value is never read, because it is overwritten first.
             ProfLang.Text = NWInsertedParts[0] + App.gViewModel.CallSettingsPageData.PREFLANG_1;
 
-            SolidColorBrush ForeBrush = new SolidColorBrush();
-            var SDInfoBrush = Application.Current.Resources["SDInfoTextBrush"];
-
-            // The brush created above is discarded. ForeBrush becomes null if the resource is
-            // missing or is not a SolidColorBrush.
-            ForeBrush = SDInfoBrush as SolidColorBrush;
+            // ForeBrush is null if the resource is missing or is not a SolidColorBrush.
+            SolidColorBrush ForeBrush = Application.Current.Resources["SDInfoTextBrush"] as SolidColorBrush;
 
             if (!String.IsNullOrEmpty(App.gViewModel.CallSettingsPageData.LANGINDICATION_1))
             {

@@ -95,7 +95,6 @@ namespace NetworkSetting
 
         private void InitializeLocalizedStrings()
         {
-            String NWPublishUID = "";
             String[] NWInsertedParts = null;
 
             if (!String.IsNullOrEmpty(App.gViewModel.CallSettingsPageData.Uicc2FriendlyName))
@@ -109,10 +108,9 @@ namespace NetworkSetting
                 SimTitle.Text = NetworkSetting.Resources.AppResources.NwwpNetworkPhoneNumberSIM2TextText;
             }
 
-            NWPublishUID = NetworkSetting.Resources.AppResources.NwwpNetworkOperatorProfileLanguage;
             // Only parts[0] is used, the text in front of "{0}", which becomes the label before
             // the language value.
-            NWInsertedParts = Regex.Split(NWPublishUID, "\\{0}");
+            NWInsertedParts = Regex.Split(NetworkSetting.Resources.AppResources.NwwpNetworkOperatorProfileLanguage, "\\{0}");
 
             #region Left To Right / Right to Left for Language Text
             if (App.IsRightToLeft())
