@@ -780,7 +780,7 @@ namespace NetworkSetting
         /// </summary>
         public void SetFinalSDdialogVerdict()
         {
-            if (LatestSmartDual == 0)
+            if (LatestSmartDual == NetworkSettingConstants.INDEX_SD_OFF)
             {
                 // The try-again flag is set before the verdict text, so anything reacting to the
                 // verdict notice already sees the matching button state.

@@ -47,7 +47,7 @@ namespace NetworkSetting
             CallSettingsPageData.SmartForwardList.Add(AppResources.NwwpNetworkBetweenSIMCardsOptionText);
             CallSettingsPageData.SmartForwardList.Add(AppResources.NwwpNetworkFromSIM1ToSIM2OptionText);
             CallSettingsPageData.SmartForwardList.Add(AppResources.NwwpNetworkFromSIM2ToSIM1OptionText);
-            CallSettingsPageData.SmartForwardListIndex = 0;
+            CallSettingsPageData.SmartForwardListIndex = NetworkSettingConstants.INDEX_SD_OFF;
             CallSettingsPageData.SmartDualControlInitialized = true;
         }
         /// <summary>
@@ -277,16 +277,16 @@ namespace NetworkSetting
             string strSmartDualState = "";
             switch (SmartDualState)
             {
-                case 0:
+                case NetworkSettingConstants.INDEX_SD_OFF:
                     strSmartDualState = AppResources.NwwpNetworkOffOptionText;
                     break;
-                case 1:
+                case NetworkSettingConstants.INDEX_SD_BETWEEN_SIMS:
                     strSmartDualState = AppResources.NwwpNetworkBetweenSIMCardsOptionText;
                     break;
-                case 2:
+                case NetworkSettingConstants.INDEX_SD_SIM1_TO_SIM2:
                     strSmartDualState = AppResources.NwwpNetworkFromSIM1ToSIM2OptionText;
                     break;
-                case 3:
+                case NetworkSettingConstants.INDEX_SD_SIM2_TO_SIM1:
                     strSmartDualState = AppResources.NwwpNetworkFromSIM2ToSIM1OptionText;
                     break;
                 default:

@@ -518,10 +518,10 @@ namespace NetworkSetting
             CreatePhoneNumberSelectionList1(AppResources.NwwpNetworkSelectText);
             CallSettingsPageData.PhoneNbrSelectList2 = new ObservableCollection<String>();
             CreatePhoneNumberSelectionList2(AppResources.NwwpNetworkSelectText);
-            CallSettingsPageData.PhoneNbrSelectListIndex1 = 0;
-            CallSettingsPageData.PhoneNbrSelectListIndex2 = 0;
-            CallSettingsPageData.PhoneNbrPageSelectListIndex1 = 0;
-            CallSettingsPageData.PhoneNbrPageSelectListIndex2 = 0;
+            CallSettingsPageData.PhoneNbrSelectListIndex1 = NetworkSettingConstants.INDEX_NO_SELECTION;
+            CallSettingsPageData.PhoneNbrSelectListIndex2 = NetworkSettingConstants.INDEX_NO_SELECTION;
+            CallSettingsPageData.PhoneNbrPageSelectListIndex1 = NetworkSettingConstants.INDEX_NO_SELECTION;
+            CallSettingsPageData.PhoneNbrPageSelectListIndex2 = NetworkSettingConstants.INDEX_NO_SELECTION;
 
             CallSettingsPageData.PhoneNumberControlsInitialized = true;
         }

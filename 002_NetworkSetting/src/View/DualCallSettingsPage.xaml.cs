@@ -671,7 +671,7 @@ namespace NetworkSetting
                 }
 
                 // fetch results of divert removal, or setting cmd
-                if (App.gViewModel.CallSettingsPageData.LatestSmartDual == 0)
+                if (App.gViewModel.CallSettingsPageData.LatestSmartDual == NetworkSettingConstants.INDEX_SD_OFF)
                 {
                     show4G = !App.gViewModel.CallSettingsPageData.SmartDualRemovalSucceeded;                    
                 }
@@ -788,7 +788,7 @@ namespace NetworkSetting
                 RemovableList = GetRemovableSettingListSIMChanged(currentChoice, 2);
                 // All new SIM will turned off in initialization, even others aren't different
                 App.gViewModel.SetSmartDualState(SmartDualSettingChoice.SmartDualOff);
-                App.gViewModel.CallSettingsPageData.SmartForwardListIndex = 0;
+                App.gViewModel.CallSettingsPageData.SmartForwardListIndex = NetworkSettingConstants.INDEX_SD_OFF;
                 
                 Dispatcher.BeginInvoke(() =>
                 {
@@ -807,7 +807,7 @@ namespace NetworkSetting
 
                 // All new SIM will turned off in initialization, even others aren't different
                 App.gViewModel.SetSmartDualState(SmartDualSettingChoice.SmartDualOff);
-                App.gViewModel.CallSettingsPageData.SmartForwardListIndex = 0;
+                App.gViewModel.CallSettingsPageData.SmartForwardListIndex = NetworkSettingConstants.INDEX_SD_OFF;
                 
                 Dispatcher.BeginInvoke(() =>
                 {
@@ -822,7 +822,7 @@ namespace NetworkSetting
                 || (App.gViewModel.CallSettingsPageData.PreviouslyUsedSIM1InSDIsRemoved && App.gViewModel.CallSettingsPageData.PreviouslyUsedSIM2InSDIsRemoved))
             {
                 App.gViewModel.SetSmartDualState(SmartDualSettingChoice.SmartDualOff);
-                App.gViewModel.CallSettingsPageData.SmartForwardListIndex = 0;
+                App.gViewModel.CallSettingsPageData.SmartForwardListIndex = NetworkSettingConstants.INDEX_SD_OFF;
 
                 mgr.ResetStates();
 

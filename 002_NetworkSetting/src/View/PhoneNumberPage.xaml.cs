@@ -44,8 +44,8 @@ namespace NetworkSetting
             originalPhoneNumber2 = App.gViewModel.CallSettingsPageData.Uicc2Number;
             // Reading index 0 throws if either selection list is empty, so both lists must hold at
             // least one item before this page is created.
-            originalSelectionItem1 = App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[0];
-            originalSelectionItem2 = App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[0];
+            originalSelectionItem1 = App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[NetworkSettingConstants.INDEX_NO_SELECTION];
+            originalSelectionItem2 = App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[NetworkSettingConstants.INDEX_NO_SELECTION];
         }
 
         private void ResizeFonts()
@@ -138,7 +138,7 @@ namespace NetworkSetting
                 // The item at index 0 shows the current number. Index 1 picks a contact and index
                 // 2 types a number, and both paths reset to index 0 so the same action can be
                 // chosen again.
-                if (((ListPicker)sender).SelectedIndex == 1)
+                if (((ListPicker)sender).SelectedIndex == NetworkSettingConstants.INDEX_CONTACTS)
                 {
                     var selectedNumber = await App.gViewModel.SelectContact();
                     // Set the selected number to text box
@@ -158,25 +158,25 @@ namespace NetworkSetting
                             {
                                 // Update the selection item
                                 App.gViewModel.CallSettingsPageData.Uicc1Number = selectedInfo.Number;
-                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[0] =
+                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                     App.gViewModel.CallSettingsPageData.Uicc1Number;
                             }
                             else
                             {
-                                ((ListPicker)sender).SelectedIndex = 0;
+                                ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                                 return;
                             }
                         }
                         // This also runs after a successful save, so the contact name replaces the
                         // number that was just written to index 0. If no number resolved, the name
                         // and an empty number are stored with nothing saved.
-                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[0] =
+                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[NetworkSettingConstants.INDEX_NO_SELECTION] =
                             selectedInfo.Name;
                         App.gViewModel.CallSettingsPageData.Uicc1Number = selectedInfo.Number;
                     }
-                    ((ListPicker)sender).SelectedIndex = 0;
+                    ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                 }
-                else if (((ListPicker)sender).SelectedIndex == 2)
+                else if (((ListPicker)sender).SelectedIndex == NetworkSettingConstants.INDEX_KEYPAD)
                 {
                     // Show and focus the text box
                     PhoneNumber1Selection.Visibility = Visibility.Collapsed;
@@ -195,7 +195,7 @@ namespace NetworkSetting
                     {
                         if (!bSaveSuccess)
                         {
-                            ((ListPicker)sender).SelectedIndex = 0;
+                            ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                         }
                         else
                         {
@@ -207,19 +207,19 @@ namespace NetworkSetting
                             // Update the selection item
                             if (selectedNumber.Name.Length > 0)
                             {
-                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[0] =
+                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                     selectedNumber.Name;
                             }
                             else
                             {
-                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[0] =
+                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                     App.gViewModel.CallSettingsPageData.Uicc1Number;
                             }
                         }
                     }
                     else
                     {
-                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[0] =
+                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                 AppResources.NwwpNetworkSelectText;
                     }
 
@@ -229,7 +229,7 @@ namespace NetworkSetting
                     PhoneNumber1.Visibility = Visibility.Collapsed;
                     PhoneNumber1Selection.Visibility = Visibility.Visible;
 
-                    ((ListPicker)sender).SelectedIndex = 0;
+                    ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                 }
             }
         }
@@ -318,7 +318,7 @@ namespace NetworkSetting
         {
             if (e.AddedItems.Count > 0)
             {
-                if (((ListPicker)sender).SelectedIndex == 1)
+                if (((ListPicker)sender).SelectedIndex == NetworkSettingConstants.INDEX_CONTACTS)
                 {
                     var selectedNumber = await App.gViewModel.SelectContact();
                     // Set the selected number to text box
@@ -337,24 +337,24 @@ namespace NetworkSetting
                             {
                                 // Update the selection item
                                 App.gViewModel.CallSettingsPageData.Uicc2Number = selectedInfo.Number;
-                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[0] =
+                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                     App.gViewModel.CallSettingsPageData.Uicc2Number;
                             }
                             else
                             {
-                                ((ListPicker)sender).SelectedIndex = 0;
+                                ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                                 return;
                             }
                         }
                         // After a successful save, the contact name here overwrites the number
                         // just put at index 0.
-                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[0] =
+                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[NetworkSettingConstants.INDEX_NO_SELECTION] =
                             selectedInfo.Name;
                         App.gViewModel.CallSettingsPageData.Uicc2Number = selectedInfo.Number;
                     }
-                    ((ListPicker)sender).SelectedIndex = 0;
+                    ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                 }
-                else if (((ListPicker)sender).SelectedIndex == 2)
+                else if (((ListPicker)sender).SelectedIndex == NetworkSettingConstants.INDEX_KEYPAD)
                 {
                     // Show and focus the text box
                     PhoneNumber2Selection.Visibility = Visibility.Collapsed;
@@ -373,7 +373,7 @@ namespace NetworkSetting
                     {
                         if (!bSaveSuccess)
                         {
-                            ((ListPicker)sender).SelectedIndex = 0;
+                            ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                         }
                         else
                         {
@@ -383,19 +383,19 @@ namespace NetworkSetting
                             // Update the selection item
                             if (selectedNumber.Name.Length > 0)
                             {
-                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[0] =
+                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                     selectedNumber.Name;
                             }
                             else
                             {
-                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[0] =
+                                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                     App.gViewModel.CallSettingsPageData.Uicc2Number;
                             }
                         }
                     }
                     else
                     {
-                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[0] =
+                        App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[NetworkSettingConstants.INDEX_NO_SELECTION] =
                                 AppResources.NwwpNetworkSelectText;
                     }
 
@@ -405,7 +405,7 @@ namespace NetworkSetting
                     PhoneNumber2.Visibility = Visibility.Collapsed;
                     PhoneNumber2Selection.Visibility = Visibility.Visible;
 
-                    ((ListPicker)sender).SelectedIndex = 0;
+                    ((ListPicker)sender).SelectedIndex = NetworkSettingConstants.INDEX_NO_SELECTION;
                 }
             }
         }
@@ -498,12 +498,12 @@ namespace NetworkSetting
                 App.gViewModel.CallSettingsPageData.Uicc1Number = originalPhoneNumber1;
                 App.gViewModel.SaveAddedPhoneNumber(
                     App.gViewModel.CallSettingsPageData.ICCID1, App.gViewModel.CallSettingsPageData.Uicc1Number);
-                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[0] = originalSelectionItem1;
+                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList1[NetworkSettingConstants.INDEX_NO_SELECTION] = originalSelectionItem1;
 
                 App.gViewModel.CallSettingsPageData.Uicc2Number = originalPhoneNumber2;
                 App.gViewModel.SaveAddedPhoneNumber(
                     App.gViewModel.CallSettingsPageData.ICCID2, App.gViewModel.CallSettingsPageData.Uicc2Number);
-                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[0] = originalSelectionItem2;
+                App.gViewModel.CallSettingsPageData.PhoneNbrSelectList2[NetworkSettingConstants.INDEX_NO_SELECTION] = originalSelectionItem2;
 
                 NavigationService.GoBack();
             }
