@@ -40,63 +40,13 @@ namespace NetworkSetting
 
         # region Setting Changed event
 
-        private DualSettingEventHandler SettingChanged_Event;
-        public event DualSettingEventHandler SettingChanged
-        {
-            add
-            {
-                DualSettingEventHandler _eventHandler = SettingChanged_Event;
-                DualSettingEventHandler _prevHandler;
-                do
-                {
-                    _prevHandler = _eventHandler;
-                    DualSettingEventHandler _newHandler = (DualSettingEventHandler)Delegate.Combine(_prevHandler, value);
-                    _eventHandler = System.Threading.Interlocked.CompareExchange<DualSettingEventHandler>(ref SettingChanged_Event, _newHandler, _prevHandler);
-                } while (_eventHandler != _prevHandler);
-            }
-            remove
-            {
-                DualSettingEventHandler _eventHandler = SettingChanged_Event;
-                DualSettingEventHandler _prevHandler;
-                do
-                {
-                    _prevHandler = _eventHandler;
-                    DualSettingEventHandler _newHandler = (DualSettingEventHandler)Delegate.Remove(_prevHandler, value);
-                    _eventHandler = System.Threading.Interlocked.CompareExchange<DualSettingEventHandler>(ref SettingChanged_Event, _newHandler, _prevHandler);
-                } while (_eventHandler != _prevHandler);
-            }
-        }
+        public event DualSettingEventHandler SettingChanged;
 
         #endregion
 
         #region Ensure visibility event
 
-        private EventHandler EnsureVisibility_Event;
-        public event EventHandler EnsureVisibility
-        {
-            add
-            {
-                EventHandler _eventHandler = EnsureVisibility_Event;
-                EventHandler _prevHandler;
-                do
-                {
-                    _prevHandler = _eventHandler;
-                    EventHandler _newHandler = (EventHandler)Delegate.Combine(_prevHandler, value);
-                    _eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EnsureVisibility_Event, _newHandler, _prevHandler);
-                } while (_eventHandler != _prevHandler);
-            }
-            remove
-            {
-                EventHandler _eventHandler = EnsureVisibility_Event;
-                EventHandler _prevHandler;
-                do
-                {
-                    _prevHandler = _eventHandler;
-                    EventHandler _newHandler = (EventHandler)Delegate.Remove(_prevHandler, value);
-                    _eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref EnsureVisibility_Event, _newHandler, _prevHandler);
-                } while (_eventHandler != _prevHandler);
-            }
-        }
+        public event EventHandler EnsureVisibility;
         #endregion
 
 
@@ -176,8 +126,8 @@ namespace NetworkSetting
                     ForwardingChoice.SelectedIndex = 0;
 
                     // Enable forwarding, if needed
-                    if (EnableForwarding.IsChecked == true && SettingChanged_Event != null)
-                        SettingChanged_Event(this, new DualSettingEventArgs(this.Setting, number));
+                    if (EnableForwarding.IsChecked == true && SettingChanged != null)
+                        SettingChanged(this, new DualSettingEventArgs(this.Setting, number));
 
                     EnableForwarding.IsEnabled = true;
                     EnableForwarding.Foreground = Application.Current.Resources["PhoneForegroundBrush"] as SolidColorBrush;
@@ -218,8 +168,8 @@ namespace NetworkSetting
                     ForwardingChoice.SelectedIndex = 0;
 
                     // Enable forwarding, if needed
-                    if (EnableForwarding.IsChecked == true && SettingChanged_Event != null)
-                        SettingChanged_Event(this, new DualSettingEventArgs(this.Setting, number));
+                    if (EnableForwarding.IsChecked == true && SettingChanged != null)
+                        SettingChanged(this, new DualSettingEventArgs(this.Setting, number));
                 }
                 else
                 {
@@ -370,8 +320,8 @@ namespace NetworkSetting
                 App.AnalyticsUserLog(String.Format("{0}_ForwardingEnabled", Name));
             // Sends whatever number item 0 holds. If item 0 is the empty option, the number sent
             // is empty.
-            if (SettingChanged_Event != null)
-                SettingChanged_Event(this, new DualSettingEventArgs(this.Setting, (ForwardingChoice.Items[0] as ForwardingOption).Number));
+            if (SettingChanged != null)
+                SettingChanged(this, new DualSettingEventArgs(this.Setting, (ForwardingChoice.Items[0] as ForwardingOption).Number));
         }
 
         private void EnableForwarding_Unchecked(object sender, RoutedEventArgs e)
@@ -381,8 +331,8 @@ namespace NetworkSetting
             if (!String.IsNullOrWhiteSpace(Name))
                 App.AnalyticsUserLog(String.Format("{0}_ForwardingDisabled", Name));
             // An empty value means "switch forwarding off".
-            if (SettingChanged_Event != null)
-                SettingChanged_Event(this, new DualSettingEventArgs(this.Setting, string.Empty));
+            if (SettingChanged != null)
+                SettingChanged(this, new DualSettingEventArgs(this.Setting, string.Empty));
         }
 
         public DualSettingKind Setting { get; set; }
@@ -575,8 +525,8 @@ namespace NetworkSetting
         {
             // Scroll picker into view when SizeMode has changed
             if ((sender as ListPicker).ListPickerMode != ListPickerMode.Normal)
-                if (EnsureVisibility_Event != null)
-                    EnsureVisibility_Event(this, EventArgs.Empty);
+                if (EnsureVisibility != null)
+                    EnsureVisibility(this, EventArgs.Empty);
         }
 
         private void pinToStart_Click(object sender, EventArgs e)
